@@ -1,0 +1,15 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+/// <summary>
+/// Only sets the level music.
+/// </summary>
+public class ChinaScene : GameModeScene
+{
+    [SerializeField] private AudioClip music_track;
+
+    private void Awake()
+    {
+        AudioManager.instance.changeMusic(music_track);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GGAdButton : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+    }
+}

@@ -1,0 +1,40 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+
+/// <summary>
+/// Shows only the child "FashionItem" + clean_name of the owned item and hides the other fashion
+/// children. With no item owned, it hides them all.
+/// </summary>
+public class Player_FashionItemTemp : MonoBehaviour
+{
+    #region Variables - Protected
+    protected New_BaseCharacter player_script;
+    #endregion
+
+    #region Unity Functions
+    void Start()
+    {
+        player_script = GetComponent<New_BaseCharacter>();
+
+        foreach (Transform child in GetComponentsInChildren<Transform>(true)) {
+            // The "FashionItems" container is left out so it is never hidden itself.
+            if (child.name != "FashionItems" && child.name.Contains("FashionItem")) {
+                if (FashionItemInventory.current_owned_fashion_item == null) {
+                    child.gameObject.SetActive(false);
+                }
+                else {
+                    if (child.name == "FashionItem" + FashionItemInventory.current_owned_fashion_item.clean_name) {
+                        // GameObject.Find searches the whole scene, so it may return a match
+                        // outside this character if one has the same name.
+                        player_script.currently_equipped_fashion_item = GameObject.Find("FashionItem" + FashionItemInventory.current_owned_fashion_item.clean_name).GetComponent("FashionItem") as FashionItem;
+                        child.gameObject.SetActive(true);
+                    }
+                    else {
+                        child.gameObject.SetActive(false);
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+}

@@ -75,11 +75,11 @@ public static class AchievementInventory {
         // The game mode and character checks run before the ownership check, so a call in the
         // wrong mode or with no character selected is dropped and the achievement can be earned
         // later.
-        var is_game_mode = achievement_definition.game_mode_types.Contains( InGameTimeManager_.in_game_time_manager.current_game_mode_type );
+        var is_game_mode = achievement_definition.game_mode_types.Contains( GameManager.current_game_mode_type );
         if (is_game_mode == false)
             return;
 
-        var is_character_selected = Characters.instance.data.key_character_selected == true;
+        var is_character_selected = CharacterInventory.current_owned_character != null;
         if (is_character_selected == false)
             return;
 
@@ -90,16 +90,12 @@ public static class AchievementInventory {
             var datetime_obtained = ALTARIODateTime.now();
             var owned_achievement = new OwnedAchievement( achievement_name, datetime_obtained );
             owned_achievements.Add( achievement_name, owned_achievement );
-            KeyController.instance.setSaveStatus();
-            AchievementToast_.instance.openMessage( achievement_name );
-			// The notice gets the token total read before the reward below is added, so it shows
-			// the balance from before the grant.
-			Notifier_.instance.createAchievementNotification( achievement_name, ((ObscuredFloat)Account.total_joy_count).ToInt() ); // Show player acquired achievement notification right away.
+            AchievementUnlockUI.queueAchievement( achievement_definition ); // Show player acquired achievement notification right away.
             // The reward is added only after the owned entry is stored. The cloud save is
             // scheduled last so that the saved state holds both the new entry and the raised
             // total.
-            Account.total_joy_count += achievement_definitions[ achievement_name ].deul_token_reward;
-            KeyController.instance.scheduleCloudSave();
+            Account.addDeulTokensWithoutModifier( achievement_definitions[ achievement_name ].deul_token_reward );
+            PlayerDatabase.saveAllAccountData( (errors, actions) => { } );
         }
 	}
 

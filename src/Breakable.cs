@@ -39,7 +39,7 @@ public class Breakable : MonoBehaviour
     [HideInInspector]
     public ObscuredString breakable_name;
     [HideInInspector]
-    public CallbackAfterBroken callback;
+    public New_Breakable.CallbackAfterBroken callback;
 
     public ObscuredBool may_kill_character;
     public ObscuredBool may_be_broken_by_character;
@@ -48,6 +48,7 @@ public class Breakable : MonoBehaviour
     public ObscuredBool ignore_collision_with_player;
     public ObscuredBool ignore_collision_with_ai;
     public ObscuredBool was_broken;
+    public static ObscuredBool broken; // Set once any breakable breaks; read by BreakableHitSound.
     [HideInInspector]
     public BaseCharacter.CharacterInfo launcher_character_info;
 
@@ -163,7 +164,7 @@ public class Breakable : MonoBehaviour
                 health_state_index = this.health_state_objects.Length - 1;
 
                 // All health states processing is complete and the last placeholder health state was broken. 
-                this.was_broken = true;
+                this.was_broken = broken = true;
                 // Break the whole breakable.
                 breakObject(damaging_object);
 

@@ -526,7 +526,7 @@ public static class ContentUnlocker
     /// Per pack: three guaranteed augments, plus a luck-based chance of a fourth. The second number
     /// of each WeightedInt is its weight, for example 65 against 35.
     /// </summary>
-    private static List<ContentItem> getAugmentPack(ObscuredInt number_of_packs = 1)
+    private static List<ContentItem> getAugmentPack(int number_of_packs = 1)
     {
         List<ContentItem> augments_acquired = new List<ContentItem>();
         List<WeightedInt> weighted_ints = new List<WeightedInt>();

@@ -495,11 +495,11 @@ public class CustomizeUI : MonoBehaviour
             // The "None" icon is created first, so it appears ahead of the real items.
             GameObject icon_select_object = (GameObject)Instantiate(icon_select_object_prefab);
             icon_select_object.transform.SetParent(intended_icon_parent.transform, false);
-            // Its clean_name is empty. onIconSelectionButton passes the literal "None" to
+            // A plain ContentItem has no clean_name. onIconSelectionButton passes the literal "None" to
             // changeFashionItem instead, matching setCharacterDisplayToAccount.
-            ContentItem none_content_item = new ContentItem(name: "None", clean_name: string.Empty, inventory_enum_type: inventory_enum_type);
-            icon_select_object.GetComponent<IconSelectionObjectUI>().setContentItem(content_item: none_content_item,
-                                                                                    button_callback: new IconSelectionObjectUI.ButtonCallbackDelegate(onIconSelectionButton));
+            ContentItem none_content_item = new ContentItem(the_name: "None", the_description: string.Empty, the_inventory_enum_type: inventory_enum_type);
+            icon_select_object.GetComponent<IconSelectionObjectUI>().setContentItem(the_content_item: none_content_item,
+                                                                                    the_function_call: new IconSelectionObjectUI.ButtonCallbackDelegate(onIconSelectionButton));
         }
         if (! no_content_items)
         {
@@ -509,8 +509,8 @@ public class CustomizeUI : MonoBehaviour
 				icon_select_object.transform.SetParent(intended_icon_parent.transform, false);
 				// Every name in content_items must be a key of the dictionary, or the indexer
 				// throws partway through building the icons.
-				icon_select_object.GetComponent<IconSelectionObjectUI>().setContentItem(content_item: intended_content_item_dictionary[content_item_name],
-				                                                                        button_callback: new IconSelectionObjectUI.ButtonCallbackDelegate(onIconSelectionButton));
+				icon_select_object.GetComponent<IconSelectionObjectUI>().setContentItem(the_content_item: intended_content_item_dictionary[content_item_name],
+				                                                                        the_function_call: new IconSelectionObjectUI.ButtonCallbackDelegate(onIconSelectionButton));
             }
         }
 

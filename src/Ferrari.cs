@@ -29,7 +29,7 @@ public class Ferrari : MonoBehaviour
                 body.velocity = new Vector2(start_velocity, 0f);
             }
 
-            AudioManager.instance.playSoundAfterPreviousOnePlayed(gameObject, ferrari_music, loop: true, play_on_awake: true);
+            AudioManager.instance.playSoundAfterPreviousOnePlayed(gameObject, ferrari_music, true, true);
         }
         //Parked at a random position
         else

@@ -365,7 +365,7 @@ public class GameManager : MonoBehaviour
         Application.Quit();
     }
 
-    static public GameObject findGameObjectInChildrenAndSelf(GameObject game_object, ObscuredString name, ObscuredBool should_include_inactive)
+    static public GameObject findGameObjectInChildrenAndSelf(GameObject game_object, ObscuredString name, bool should_include_inactive = true)
     {
         // GetComponentsInChildren includes the object's own Transform, so the root itself can
         // match. The search order is depth first, and the first match is returned.
@@ -455,7 +455,7 @@ public class GameManager : MonoBehaviour
         return found_game_object;
     }
 
-    static public List<GameObject> findAllGameObjectsInSceneByName(ObscuredString game_object_name, ObscuredBool should_include_inactive)
+    static public List<GameObject> findAllGameObjectsInSceneByName(ObscuredString game_object_name, bool should_include_inactive = true)
     {
         List<GameObject> root_objects = SceneManager.GetActiveScene().GetRootGameObjects().ToList();
         root_objects.AddRange(DontDestroyOnLoadManager.dont_destroy_on_load_game_objects);

@@ -44,11 +44,11 @@ public class JunkShootingGameMode : GameMode {
 	protected override void cleanUpLevel(ObscuredBool should_quit_game_mode_after_cleanup) {
 		// The overlay is destroyed before base cleanup and rebuilt afterwards only when the mode
 		// continues.
-		Destroy(overlay_canvas);
+		GameObject.Destroy(overlay_canvas);
 		base.cleanUpLevel(should_quit_game_mode_after_cleanup);
 
 		if (!should_quit_game_mode_after_cleanup) {
-			overlay_canvas = Instantiate(overlay_canvas_prefab);
+			overlay_canvas = GameObject.Instantiate(overlay_canvas_prefab);
 		}
 	}
 
@@ -61,7 +61,7 @@ public class JunkShootingGameMode : GameMode {
 
 	protected override void spawnCharacters() {
 		// Player
-		GameObject player_object = Instantiate(CharacterInventory.current_owned_character_prefab);
+		GameObject player_object = GameObject.Instantiate(CharacterInventory.current_owned_character_prefab);
 		player_scripts = new List<BaseCharacter>();
 		ai_scripts = new List<BaseCharacter>();
 
@@ -70,25 +70,25 @@ public class JunkShootingGameMode : GameMode {
 		player_scripts[0].is_player = true;
 
 		// Remove the other controlls stuff
-		DestroyImmediate(player_object.GetComponent<Player_SurvivalGameMode>());
-		DestroyImmediate(player_object.GetComponent<AI_SurvivalGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<Player_SurvivalGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<AI_SurvivalGameMode>());
 
-		DestroyImmediate(player_object.GetComponent<Player_PuppetMastersGameMode>());
-		DestroyImmediate(player_object.GetComponent<AI_PuppetMastersGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<Player_PuppetMastersGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<AI_PuppetMastersGameMode>());
 
-		DestroyImmediate(player_object.GetComponent<Player_LocalVersusGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<Player_LocalVersusGameMode>());
 
-		DestroyImmediate(player_object.GetComponent<Player_TutorialGameMode>());
-		DestroyImmediate(player_object.GetComponent<AI_TutorialGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<Player_TutorialGameMode>());
+		GameObject.DestroyImmediate(player_object.GetComponent<AI_TutorialGameMode>());
 
-		DestroyImmediate(player_object.GetComponent<New_Player_ShootingType>());
-		DestroyImmediate(player_object.GetComponent<AI_ShootingType>());
+		GameObject.DestroyImmediate(player_object.GetComponent<New_Player_ShootingType>());
+		GameObject.DestroyImmediate(player_object.GetComponent<AI_ShootingType>());
 
 		player_object.transform.position = GameObject.Find("LeftCharacterSpawnPoint").transform.position;
 
 		// Spawn in JunkLauncher
 		junk_launcher_prefab = Resources.Load("JunkLauncherPrefab") as GameObject;
-		junk_launcher_object = Instantiate(junk_launcher_prefab);
+		junk_launcher_object = GameObject.Instantiate(junk_launcher_prefab);
 		junk_launcher_object.transform.position = GameObject.Find("JunkSpawnPoint").transform.position;
 
 		// Setting the active characters

@@ -8,13 +8,13 @@ using UnityEngine.SceneManagement;
 #endif
 
 
-public class PlayMenuUI : MonoBehaviour {
+public class GameSelectUI : MonoBehaviour {
 
 	protected NonStaticUIManager ui_manager;
 	protected MainMenuUIManager main_menu_ui_manager;
 
 	void Start () {
-		SuperLogger.Log("PlayMenuUI Start");
+		SuperLogger.Log("GameSelectUI Start");
 		ui_manager = GetComponentInParent<NonStaticUIManager>();
 		main_menu_ui_manager = GetComponentInParent<MainMenuUIManager>();
 	}

@@ -69,58 +69,58 @@ public class PlayerDatabase2 : MonoBehaviour {
 
     /* Callbacks ---------------------------------------------- */
 
-    private void stressTestLoadStartCallback(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id) {
+    private void stressTestLoadStartCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id) {
         if (errors.Length != 0) {
-            ObscuredString concatenated_errors = PlayerDatabaseUtils2.getConcatenatedErrors(errors);
+            ObscuredString concatenated_errors = PlayerDatabaseUtils.getConcatenatedErrors(errors);
 
             stress_test_in_progress = false;
 
             return;
         }
 
-        ObscuredString concatenated_actions = PlayerDatabaseUtils2.getConcatenatedActions(actions);
+        ObscuredString concatenated_actions = PlayerDatabaseUtils.getConcatenatedActions(actions);
 
         stressTestLoadEnd(stress_test_id);
     }
 
-    private void stressTestSaveStartCallback(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id) {
+    private void stressTestSaveStartCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id) {
         if (errors.Length != 0) {
-            ObscuredString concatenated_errors = PlayerDatabaseUtils2.getConcatenatedErrors(errors);
+            ObscuredString concatenated_errors = PlayerDatabaseUtils.getConcatenatedErrors(errors);
 
             stress_test_in_progress = false;
 
             return;
         }
 
-        ObscuredString concatenated_actions = PlayerDatabaseUtils2.getConcatenatedActions(actions);
+        ObscuredString concatenated_actions = PlayerDatabaseUtils.getConcatenatedActions(actions);
 
         stressTestSaveEnd(stress_test_id);
     }
 
-    private void stressTestLoadEndCallback(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions) {
+    private void stressTestLoadEndCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions) {
         if (errors.Length != 0) {
-            ObscuredString concatenated_errors = PlayerDatabaseUtils2.getConcatenatedErrors(errors);
+            ObscuredString concatenated_errors = PlayerDatabaseUtils.getConcatenatedErrors(errors);
 
             stress_test_in_progress = false;
 
             return;
         }
 
-        ObscuredString concatenated_actions = PlayerDatabaseUtils2.getConcatenatedActions(actions);
+        ObscuredString concatenated_actions = PlayerDatabaseUtils.getConcatenatedActions(actions);
 
         stressTestLoadStart_private();
     }
 
-    private void stressTestSaveEndCallback(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions) {
+    private void stressTestSaveEndCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions) {
         if (errors.Length != 0) {
-            ObscuredString concatenated_errors = PlayerDatabaseUtils2.getConcatenatedErrors(errors);
+            ObscuredString concatenated_errors = PlayerDatabaseUtils.getConcatenatedErrors(errors);
 
             stress_test_in_progress = false;
 
             return;
         }
 
-        ObscuredString concatenated_actions = PlayerDatabaseUtils2.getConcatenatedActions(actions);
+        ObscuredString concatenated_actions = PlayerDatabaseUtils.getConcatenatedActions(actions);
 
         stress_test_in_progress = false;
     }

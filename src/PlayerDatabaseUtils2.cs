@@ -2,7 +2,7 @@ using UnityEngine;
 using BestHTTP;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-public static class PlayerDatabaseUtils2 {
+public static partial class PlayerDatabaseUtils {
     public const string BASE_DATABASE_URL = "http://api.game-server.example";
 
     public const string API_DEBUG_COLOR = "magenta";
@@ -71,7 +71,7 @@ public static class PlayerDatabaseUtils2 {
         public ObscuredResponseError() {
         }
 
-        public ObscuredResponseError(PlayerDatabaseUtils2.ResponseError response_error) {
+        public ObscuredResponseError(PlayerDatabaseUtils.ResponseError response_error) {
             user_error_message = response_error.user_error_message;
             system_error_message = response_error.system_error_message;
         }
@@ -81,7 +81,7 @@ public static class PlayerDatabaseUtils2 {
             system_error_message = the_system_error_message;
         }
 
-        public static PlayerDatabaseUtils2.ObscuredResponseError[] SERVER_IS_DOWN {
+        public static PlayerDatabaseUtils.ObscuredResponseError[] SERVER_IS_DOWN {
             get {
                 ObscuredResponseError o = new ObscuredResponseError(
                     "DEUL server is down. Please try again later. Press X to quit the game.",
@@ -92,7 +92,7 @@ public static class PlayerDatabaseUtils2 {
             }
         }
 
-        public static PlayerDatabaseUtils2.ObscuredResponseError[] SERVER_SIDE_ERROR {
+        public static PlayerDatabaseUtils.ObscuredResponseError[] SERVER_SIDE_ERROR {
             get {
                 ObscuredResponseError o = new ObscuredResponseError(
                     "There was an error on the DEUL server. Please send a detailed description of what happened to support@game-studio.example.",
@@ -103,11 +103,33 @@ public static class PlayerDatabaseUtils2 {
             }
         }
 
-        public static PlayerDatabaseUtils2.ObscuredResponseError[] OTHER_ERROR {
+        public static PlayerDatabaseUtils.ObscuredResponseError[] OTHER_ERROR {
             get {
                 ObscuredResponseError o = new ObscuredResponseError(
                     "There was an error on the DEUL server. Please send a detailed description of what happened to support@game-studio.example.",
                     "There was an error on the DEUL server."
+                );
+
+                return new ObscuredResponseError[] { o };
+            }
+        }
+
+        public static PlayerDatabaseUtils.ObscuredResponseError[] OFFLINE_ERROR {
+            get {
+                ObscuredResponseError o = new ObscuredResponseError(
+                    "You are playing offline. Please connect to the internet and try again.",
+                    "The game is using offline data, so no request was sent to the DEUL server."
+                );
+
+                return new ObscuredResponseError[] { o };
+            }
+        }
+
+        public static PlayerDatabaseUtils.ObscuredResponseError[] FIRST_GAME_DATA_LOAD_ERROR {
+            get {
+                ObscuredResponseError o = new ObscuredResponseError(
+                    "The game data could not be downloaded. Please connect to the internet and restart the game. Press X to quit the game.",
+                    "The game data could not be downloaded and none is saved on this device."
                 );
 
                 return new ObscuredResponseError[] { o };
@@ -236,7 +258,7 @@ public static class PlayerDatabaseUtils2 {
         Debug.Log(status_code_message + response_body);
     }
     
-    public static ObscuredBool retryRequest(HTTPRequest request, ObscuredString api_name, ObscuredInt retry_count) {
+    public static ObscuredBool retryRequest(HTTPRequest request, ObscuredString api_name, ref ObscuredInt retry_count) {
         if (retry_count < MAX_REQUEST_RETRIES) {
             retry_count++;
 

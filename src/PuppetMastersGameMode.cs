@@ -80,14 +80,14 @@ public class PuppetMastersGameMode : GameMode
 	{
  		// The player and the opponent are both shrunk to 0.8 of prefab scale, since 1 divided by
  		// 1.25 is 0.8.
- 		player = (GameObject)Instantiate(CharacterInventory.current_owned_character_prefab);
+ 		player = (GameObject)GameObject.Instantiate(CharacterInventory.current_owned_character_prefab);
   		player.transform.localScale /= 1.25F;
 
 		// The opponent is a random unlocked character loaded from Resources by name. The list must
 		// not be empty, and the name must match a prefab path.
 		string ai_name = (string) CharacterInventory.getUnlockedCharactersNames()[Random.Range(0, CharacterInventory.getUnlockedCharactersNames().Count)];
 
-		ai = (GameObject)Instantiate(Resources.Load(ai_name) as GameObject);
+		ai = (GameObject)GameObject.Instantiate(Resources.Load(ai_name) as GameObject);
 		ai.transform.localScale /= 1.25F;
 
 		player_scripts = new List<BaseCharacter>();
@@ -102,29 +102,29 @@ public class PuppetMastersGameMode : GameMode
 		// A character prefab carries controllers for every mode. Everything except the Puppet
 		// Masters controller is removed immediately, so the GetComponent calls below find only the
 		// right one.
-		DestroyImmediate(player.GetComponent<AI_PuppetMastersGameMode>());
-		DestroyImmediate(player.GetComponent<Player_SurvivalGameMode>());
-		DestroyImmediate(player.GetComponent<AI_SurvivalGameMode>());
-		DestroyImmediate(player.GetComponent<Player_LocalVersusGameMode>());
-		DestroyImmediate(player.GetComponent<Player_JunkShootingGameMode>());
-		DestroyImmediate(player.GetComponent<Player_TutorialGameMode>());
-		DestroyImmediate(player.GetComponent<AI_TutorialGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<AI_PuppetMastersGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<Player_SurvivalGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<AI_SurvivalGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<Player_LocalVersusGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<Player_JunkShootingGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<Player_TutorialGameMode>());
+		GameObject.DestroyImmediate(player.GetComponent<AI_TutorialGameMode>());
 
-		DestroyImmediate(player.GetComponent<New_Player_ShootingType>());
-		DestroyImmediate(player.GetComponent<AI_ShootingType>());
+		GameObject.DestroyImmediate(player.GetComponent<New_Player_ShootingType>());
+		GameObject.DestroyImmediate(player.GetComponent<AI_ShootingType>());
 
 		player.transform.position = GameObject.Find("LeftCharacterSpawnPoint").transform.position;
 
-		DestroyImmediate(ai.GetComponent<Player_PuppetMastersGameMode>());
-		DestroyImmediate(ai.GetComponent<Player_SurvivalGameMode>());
-		DestroyImmediate(ai.GetComponent<AI_SurvivalGameMode>());
-		DestroyImmediate(ai.GetComponent<Player_LocalVersusGameMode>());
-		DestroyImmediate(ai.GetComponent<Player_JunkShootingGameMode>());
-		DestroyImmediate(ai.GetComponent<Player_TutorialGameMode>());
-		DestroyImmediate(ai.GetComponent<AI_TutorialGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<Player_PuppetMastersGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<Player_SurvivalGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<AI_SurvivalGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<Player_LocalVersusGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<Player_JunkShootingGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<Player_TutorialGameMode>());
+		GameObject.DestroyImmediate(ai.GetComponent<AI_TutorialGameMode>());
 
-		DestroyImmediate(ai.GetComponent<New_Player_ShootingType>());
-		DestroyImmediate(ai.GetComponent<AI_ShootingType>());
+		GameObject.DestroyImmediate(ai.GetComponent<New_Player_ShootingType>());
+		GameObject.DestroyImmediate(ai.GetComponent<AI_ShootingType>());
 
 		ai.transform.position = GameObject.Find("RightCharacterSpawnPoint").transform.position;
 

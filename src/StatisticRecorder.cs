@@ -446,6 +446,11 @@ public static class StatisticRecorder
 		{
 		}
 
+		public GameModeCharacterStat( ObscuredString the_character_name )
+		{
+			character_name = the_character_name;
+		}
+
 		public GameModeCharacterStat( ObscuredString the_character_name, 
 									  ObscuredString the_fashion_item_name, 
 									  ObscuredString the_weapon_name, 

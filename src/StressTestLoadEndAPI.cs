@@ -27,7 +27,7 @@ public static class StressTestLoadEndAPI {
         return (x, y) => request_finished_function(x, y, call_back);
     }
 
-    public delegate void StressTestLoadEndCallbackDelegate(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions);
+    public delegate void StressTestLoadEndCallbackDelegate(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions);
 
     public static void stressTestLoadEnd(ObscuredInt stress_test_id, StressTestLoadEndCallbackDelegate call_back) {
         // Each new report starts a fresh retry budget.
@@ -35,10 +35,10 @@ public static class StressTestLoadEndAPI {
 
         OnRequestFinishedDelegate request_finished_delegate = Curry(stressTestLoadEnd_RequestFinished, call_back);
 
-        PlayerDatabaseUtils2.LoginExemptHttpRequest request = new PlayerDatabaseUtils2.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_end/", HTTPMethods.Post, request_finished_delegate);
+        PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_end/", HTTPMethods.Post, request_finished_delegate);
         request.addField("id", stress_test_id);
         // Taken on the client when the request is built, so retries resend the original end time.
-        request.addField("test_end_datetime", PlayerDatabaseUtils2.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_end_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
         request.addField("package", string.Empty);
         request.send();
     }
@@ -47,20 +47,20 @@ public static class StressTestLoadEndAPI {
 
         // This runs before any branch, so every attempt is logged, including those that will be
         // retried.
-        PlayerDatabaseUtils2.onRequestFinished(request, response, API_NAME);
+        PlayerDatabaseUtils.onRequestFinished(request, response, API_NAME);
         if (response == null) {
             // A null response means no reply arrived. If a retry was issued, the callback waits
             // for that attempt instead.
-            if ((bool)PlayerDatabaseUtils2.retryRequest(request, API_NAME, retry_count)) return;
-            call_back(PlayerDatabaseUtils2.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0]);
+            if ((bool)PlayerDatabaseUtils.retryRequest(request, API_NAME, ref retry_count)) return;
+            call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0]);
             return;
         }
         // The error arrays are passed as single values, which relies on conversions defined on
         // ObscuredResponseError.
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils2.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils2.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
         // Only a 200 reaches here, and the server's own errors and actions pass through unchanged.
-        PlayerDatabaseUtils2.ResponseObject response_object = JsonUtility.FromJson<PlayerDatabaseUtils2.ResponseObject>(response.DataAsText);
+        PlayerDatabaseUtils.ResponseObject response_object = JsonUtility.FromJson<PlayerDatabaseUtils.ResponseObject>(response.DataAsText);
         call_back(response_object.obscured_errors, response_object.obscured_actions);
     };
 }

@@ -33,12 +33,12 @@ public static class StressTestLoadStartAPI {
     }
 
     [Serializable]
-    private class StressTestLoadStartResponseObject : PlayerDatabaseUtils2.ResponseObject {
+    private class StressTestLoadStartResponseObject : PlayerDatabaseUtils.ResponseObject {
         public StressTestLoadStartResponseDataObject data;
     }
 
 
-    public delegate void StressTestLoadStartCallbackDelegate(PlayerDatabaseUtils2.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id);
+    public delegate void StressTestLoadStartCallbackDelegate(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions, ObscuredInt stress_test_id);
 
     /// <summary>
     /// Sends no test id. The server identifies the player by username and replies with a new id.
@@ -48,27 +48,27 @@ public static class StressTestLoadStartAPI {
 
         OnRequestFinishedDelegate request_finished_delegate = Curry(stressTestLoadStart_RequestFinished, call_back);
 
-        PlayerDatabaseUtils2.LoginExemptHttpRequest request = new PlayerDatabaseUtils2.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_start/", HTTPMethods.Post, request_finished_delegate);
+        PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_start/", HTTPMethods.Post, request_finished_delegate);
         request.addField("username", PlayerDatabase2.username);
         // Taken when the request is built, so a retried request keeps the first start time.
-        request.addField("test_start_datetime", PlayerDatabaseUtils2.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_start_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
         request.addField("package", "<PACKAGE_SECRET>");
         request.send();
     }
 
     static StressTestLoadStartRequestFinishedDelegate stressTestLoadStart_RequestFinished = delegate (HTTPRequest request, HTTPResponse response, StressTestLoadStartCallbackDelegate call_back) {
 
-        PlayerDatabaseUtils2.onRequestFinished(request, response, API_NAME);
+        PlayerDatabaseUtils.onRequestFinished(request, response, API_NAME);
         if (response == null) {
             // The callback fires only once retrying is given up.
-            if ((bool)PlayerDatabaseUtils2.retryRequest(request, API_NAME, retry_count)) return;
+            if ((bool)PlayerDatabaseUtils.retryRequest(request, API_NAME, ref retry_count)) return;
             // Every failure path reports an id of 0, so callers should check errors before using
             // the id.
-            call_back(PlayerDatabaseUtils2.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0], 0);
+            call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0], 0);
             return;
         }
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils2.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils2.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
         // If the reply has no "data" object, the field is left null and the lines below throw.
         StressTestLoadStartResponseObject response_object = JsonUtility.FromJson<StressTestLoadStartResponseObject>(response.DataAsText);
         Debug.Log(response_object.data.stress_test_id);

@@ -37,27 +37,27 @@ public class TutorialGameMode : GameMode
 	
         // Resources.Load returns null when the prefab is missing, and GameObject.Find returns null
         // when the spawn point is absent; either throws here.
-        GameObject player = Instantiate(Resources.Load("Pooli") as GameObject, GameObject.Find("LeftCharacterSpawnPoint").transform.position, Quaternion.identity) as GameObject;
+        GameObject player = GameObject.Instantiate(Resources.Load("Pooli") as GameObject, GameObject.Find("LeftCharacterSpawnPoint").transform.position, Quaternion.identity) as GameObject;
         Player_TutorialGameMode player_script_tutorial_mode = player.GetComponent<Player_TutorialGameMode>();
         player_script_tutorial_mode.enabled = true;
         // DestroyImmediate rather than Destroy so the other modes' scripts are gone before the
         // lists below are built; a deferred destroy would leave them running this frame.
-        DestroyImmediate(player.GetComponent<Player_SurvivalGameMode>());
-        DestroyImmediate(player.GetComponent<AI_SurvivalGameMode>());
-        DestroyImmediate(player.GetComponent<Player_PuppetMastersGameMode>());
-        DestroyImmediate(player.GetComponent<AI_PuppetMastersGameMode>());
-        DestroyImmediate(player.GetComponent<Player_LocalVersusGameMode>());
-        DestroyImmediate(player.GetComponent<Player_JunkShootingGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<Player_SurvivalGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<AI_SurvivalGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<Player_PuppetMastersGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<AI_PuppetMastersGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<Player_LocalVersusGameMode>());
+        GameObject.DestroyImmediate(player.GetComponent<Player_JunkShootingGameMode>());
 
-        GameObject ai = Instantiate(Resources.Load("Jessica") as GameObject, GameObject.Find("RightCharacterSpawnPoint").transform.position, Quaternion.identity) as GameObject;
+        GameObject ai = GameObject.Instantiate(Resources.Load("Jessica") as GameObject, GameObject.Find("RightCharacterSpawnPoint").transform.position, Quaternion.identity) as GameObject;
         ai.active = false;
         AI_TutorialGameMode ai_script_tutorial_mode = ai.GetComponent<AI_TutorialGameMode>();
-        DestroyImmediate(ai.GetComponent<Player_SurvivalGameMode>());
-        DestroyImmediate(ai.GetComponent<AI_SurvivalGameMode>());
-        DestroyImmediate(ai.GetComponent<Player_PuppetMastersGameMode>());
-        DestroyImmediate(ai.GetComponent<AI_PuppetMastersGameMode>());
-        DestroyImmediate(ai.GetComponent<Player_LocalVersusGameMode>());
-        DestroyImmediate(ai.GetComponent<Player_JunkShootingGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<Player_SurvivalGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<AI_SurvivalGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<Player_PuppetMastersGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<AI_PuppetMastersGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<Player_LocalVersusGameMode>());
+        GameObject.DestroyImmediate(ai.GetComponent<Player_JunkShootingGameMode>());
 
         // The player's script is the first entry in character_scripts, followed by the opponent's.
         player_scripts.Add(player_script_tutorial_mode);

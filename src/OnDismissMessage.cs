@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when a TransitionMessage is dismissed.
+/// </summary>
+public delegate void OnDismissMessage();

@@ -113,6 +113,7 @@ namespace UnityEngine
             if (type == typeof(RectTransform) && !(components[0] is RectTransform)) return becomeRectTransform();
             Component c = (Component)Activator.CreateInstance(type);
             c.game_object = this;
+            Engine.initializeSerialized(c, 0);
             components.Add(c);
             if (activeInHierarchy) Engine.awaken(c);
             return c;

@@ -482,6 +482,28 @@ namespace UnityEngine
             return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
         }
 
+        // As the engine's deserialization leaves them: a serialized string, array, list or
+        // serializable class of a new component is never null.
+        internal static void initializeSerialized(object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Namespace == null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!isCopied(f) || f.GetValue(target) != null) continue;
+                    Type type = f.FieldType;
+                    object value = null;
+                    if (type == typeof(string)) value = "";
+                    else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(type);
+                    else if (depth < 7 && type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(type);
+                        initializeSerialized(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(target, value);
+                }
+        }
+
         static void copyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)

@@ -496,7 +496,7 @@ public class Player_ShootingType : Character_ShootingType
 		// (0,0,0).
 		if( ! UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
 		{
-			ObscuredTypes.ObscuredVector3 touch_position;
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredVector3 touch_position;
 
 			if(IS_FOR_LOCAL_PLAY)
 			{
@@ -520,11 +520,11 @@ public class Player_ShootingType : Character_ShootingType
 			}
 
 
-			ObscuredTypes.ObscuredVector3 new_aim_point =  Camera.main.ScreenToWorldPoint(touch_position);
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredVector3 new_aim_point =  Camera.main.ScreenToWorldPoint(touch_position);
 
 
 			// With a zero range, Random.Range returns y unchanged, so aim has no vertical spread.
-			ObscuredTypes.ObscuredFloat variance_range = 0f;
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat variance_range = 0f;
 			new_aim_point.y = UnityEngine.Random.Range(new_aim_point.y - (float) variance_range, new_aim_point.y + (float) (variance_range));
 
 			return new_aim_point;

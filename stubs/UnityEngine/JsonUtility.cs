@@ -2,6 +2,7 @@
 // [SerializeField], not [NonSerialized]), written and read with System.Text.Json. Obscured types
 // travel as their plain values; UnityEngine.Object references are skipped.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -532,29 +533,16 @@ namespace UnityEngine
         }
 
         /// <summary>[0] converts obscured to plain, [1] plain to obscured; null if the type has no such pair.</summary>
-        private static MethodInfo[] GetObscuredConverters(Type type)
+        internal static MethodInfo[] GetObscuredConverters(Type type)
         {
             return obscuredCache.GetOrAdd(type, t =>
             {
-                MethodInfo to_plain = null;
+                // The plain type is the one the type converts both to and from.
+                MethodInfo[] implicits = t.GetMethods(BindingFlags.Public | BindingFlags.Static).Where(m => m.Name == "op_Implicit").ToArray();
                 MethodInfo from_plain = null;
-                foreach (MethodInfo method in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-                {
-                    if (method.Name != "op_Implicit")
-                    {
-                        continue;
-                    }
-                    Type parameter = method.GetParameters()[0].ParameterType;
-                    if (parameter == t && method.ReturnType != t)
-                    {
-                        to_plain = method;
-                    }
-                    else if (method.ReturnType == t && parameter != t)
-                    {
-                        from_plain = method;
-                    }
-                }
-                if (to_plain == null || from_plain == null || to_plain.ReturnType != from_plain.GetParameters()[0].ParameterType)
+                MethodInfo to_plain = implicits.FirstOrDefault(to => to.GetParameters()[0].ParameterType == t
+                    && (from_plain = implicits.FirstOrDefault(from => from.ReturnType == t && from.GetParameters()[0].ParameterType == to.ReturnType)) != null);
+                if (to_plain == null)
                 {
                     return null;
                 }

@@ -7,8 +7,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    // A copy made by Instantiate starts without the runtime listeners, as in the engine.
+    [Serializable]
     public class UnityEvent
     {
+        [NonSerialized]
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)

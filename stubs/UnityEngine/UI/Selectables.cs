@@ -12,6 +12,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         private readonly ButtonClickedEvent m_OnClick = new ButtonClickedEvent();

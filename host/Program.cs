@@ -39,6 +39,7 @@ public static class Program
         Console.WriteLine("Tokens: " + Account.deul_tokens);
         Console.WriteLine("Level: " + ExperienceManager.player_level);
         Console.WriteLine("Loot crates: " + Account.loot_crates);
+        Console.WriteLine("Characters owned: " + string.Join(", ", System.Linq.Enumerable.OrderBy(CharacterInventory.owned_characters.Keys, k => (string)k)));
         Console.WriteLine("Language: " + Localizer.current_language_name);
         Console.WriteLine("Game data: " + AchievementInventory.achievement_definitions.Count + " achievements, "
             + AugmentInventory.augment_definitions.Count + " augments, "

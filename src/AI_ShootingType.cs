@@ -142,8 +142,11 @@ public class AI_ShootingType : New_Character_ShootingType {
             // budget can be used up before the player dies.
             this.additional_shots_after_player_kill--;
             
-            if(this.is_innocent)
+            // A gift swapped in here has not run Start (no aim objects yet), so it aims next frame.
+            if(this.is_innocent && !(this.handheld_item_script is New_Gift)){
                 this.replaceWeaponWithGift();
+                return;
+            }
             
             this.createAimPoint();
             

@@ -261,6 +261,8 @@ public static partial class Account
 			if(errors.Length > 0)
             {
                 errors_as_string = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+                // A token the server rejected: go on as the guest the prefs were reset to.
+                if (authentication_data.authentication_failed) logout();
 			}
 			else // the user is authenticated
 			{	
@@ -271,7 +273,7 @@ public static partial class Account
 			}
 			
 			// This is set after both branches on purpose. Leaving it out on the error path would
-			// keep LoadInitialAccountData waiting forever. On error, user_token keeps the locally
+			// keep LoadInitialAccountData waiting forever. On a server error, user_token keeps the locally
 			// stored value.
 			account_verification_is_complete = true;
 		}

@@ -57,6 +57,6 @@ public class AchievementUI : MonoBehaviour
 
     public void fillUIWithAchievement(AchievementInventory.AchievementDefinition achievement_data)
     { 
-        
+        achievement = achievement_data;
     }
 }

@@ -21,7 +21,7 @@ public static class AugmentInventory
     /// Keyed by augment name, not stack id, so all equipped stacks with the same name share one
     /// scene object.
     /// </summary>
-    public static Dictionary< ObscuredString, GameObject > equipped_augment_object_references;
+    public static Dictionary< ObscuredString, GameObject > equipped_augment_object_references = new Dictionary< ObscuredString, GameObject >();
 
     public static ObscuredBool augment_type_definitions_are_downloaded;
     public static ObscuredBool augment_definitions_are_downloaded;

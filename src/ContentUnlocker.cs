@@ -24,8 +24,8 @@ public static class ContentUnlocker
     private static List<ContentItem> box_unlock_content_items = new List<ContentItem>();
     private static List<LevelBasedItem> level_based_items = new List<LevelBasedItem>();
     private static List<LevelBasedDEULTokensReward> level_based_deul_tokens_rewards = new List<LevelBasedDEULTokensReward>();
-    private static LootCrateUI loot_box_ui_script;
-    private static LevelUpNotificationUI level_up_notification_ui_script; 
+    public static LootCrateUI loot_box_ui_script;
+    public static LevelUpNotificationUI level_up_notification_ui_script; 
     /// <summary>
     /// Recomputed on every augment pack draw from the luck skill, so its value between calls is
     /// just the last draw's.

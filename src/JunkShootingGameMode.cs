@@ -196,7 +196,8 @@ public class JunkShootingGameMode : GameMode {
 			Account.deul_token_modifier,
 			earning_method);
 
-		addDeulTokensForTheRound(deul_token_stat);
+		// Not booked for the round: DeulTokenManager.deulTokenCollected already credits the account
+		// at pickup and JunkLauncher counts the run total, so booking it would credit it twice.
 	}
 
 	/// <summary>

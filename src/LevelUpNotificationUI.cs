@@ -19,6 +19,7 @@ public class LevelUpNotificationUI : MonoBehaviour
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        ContentUnlocker.level_up_notification_ui_script = this;
         
         // The canvas starts hidden, so the dialog appears only through showLevelUpNotification.
         canvas_object = GameManager.findGameObjectInChildrenAndSelf(gameObject, NOTIFICATION_CANVAS, true);

@@ -41,6 +41,8 @@ public static class LocalizationInformation
 			this.progress = (ObscuredFloat)1.0f;
 			this.is_done = (ObscuredBool)true;
 			LocalizationInformation.loading_is_complete = (ObscuredBool)true;
+			// The second setLanguage call reads the stored definitions (Localizer.setLanguage).
+			Localizer.setLanguage(DeviceData.language_setting);
 		}
 
 		/*

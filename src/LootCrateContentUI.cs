@@ -31,8 +31,8 @@ public class LootCrateContentUI : MonoBehaviour
         content_item_acquisition_text = GameManager.findGameObjectInChildrenAndSelf(gameObject, "ItemUnlockedText").GetComponent<Text>();
         current_item_index = 0;
 
-        // The crate must be fetched before showItem, which indexes into it. An empty crate would
-        // throw there.
+        // The crate must be fetched before showItem, which indexes into it. An empty crate (nothing
+        // left to unlock) shows no item, and continue then closes it.
         tempCrateSetFunction();
         showItem();
         // The parent's close button stays hidden until the last item has been shown.
@@ -53,6 +53,8 @@ public class LootCrateContentUI : MonoBehaviour
     private void showItem()
     {
         //Display new item status
+        if (loot_crate.content_item_uis.Count == 0)
+            return;
         ContentItem.InventoryEnumType current_type = loot_crate.content_item_uis[current_item_index].type;
         // Tokens, breakables and gifts are given directly; every other type becomes buyable in the
         // shop, so it gets the shop message.

@@ -37,6 +37,7 @@ public class LootCrateUI : MonoBehaviour
         // Searched from the root, including inactive objects, because the content panel starts
         // hidden.
         item_unlock_ui_script = transform.root.GetComponentInChildren<LootCrateContentUI>(true);
+        ContentUnlocker.loot_box_ui_script = this;
     }
 
     void OnEnable()

@@ -95,7 +95,7 @@ public class NewSkillsUI : MonoBehaviour
     // save the UI to the database
     protected void saveUI()
     {
-        NewSkillUI[] new_skill_uis = this.GetComponentsInChildren<NewSkillUI>();
+        NewSkillUI[] new_skill_uis = this.GetComponentsInChildren<NewSkillUI>(true);
         foreach (var item in new_skill_uis)
         {
             item.saveSkill();
@@ -127,7 +127,7 @@ public class NewSkillsUI : MonoBehaviour
     // destroy the instantiated skills
     protected void cleanUI()
     {
-        NewSkillUI[] new_skill_uis = this.GetComponentsInChildren<NewSkillUI>();
+        NewSkillUI[] new_skill_uis = this.GetComponentsInChildren<NewSkillUI>(true);
         foreach (var item in new_skill_uis)
         {
             GameObject.Destroy(item.gameObject);

@@ -107,6 +107,7 @@ public class TutorialGameMode : GameMode
         // both come after them.
         GAME_MODE_TYPE = GameModeType.Tutorial;
         OVERLAY_UI_PREFAB_NAME = "TutorialGameModeOverlayUI";
+        GAME_OVER_UI_PREFAB_NAME = "TutorialGameModeGameOverUI";
 
         SHOULD_SAVE_AFTER_LEVEL = false;
 

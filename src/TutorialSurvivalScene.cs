@@ -253,8 +253,10 @@ public class TutorialSurvivalScene : MonoBehaviour
 
 	public void loadMainMenu()
 	{
-		GameManager.changeGameModeType (GameMode.GameModeType.Survival);
-        ALTARIOSceneManager.loadRandomScene(GameMode.GameModeType.Survival, false);
+		// Survival runs on the NewGameMode path (as GameSelectUI starts it), which loads its own
+		// scene; the tutorial mode is ended first.
+		GameManager.changeGameModeType (GameMode.GameModeType.None);
+		GameManager.changeGameModeType (NewGameMode.GameModeType.Survival);
 	}
 
 	public void waitForPlayer(){}

@@ -1,7 +1,8 @@
 // Stand-in for the Appodeal ads plug-in's static API (AppodealAds.Unity.Api.Appodeal).
 // No ads are fetched or drawn. Ads count as loaded unless a test sets ads_available to false.
 // A shown ad reports to the registered listener one step per frame:
-//   interstitial: shown, closed;  rewarded video: shown, finished(reward_amount, reward_name), closed(true).
+//   interstitial: shown, closed;  rewarded video: shown, finished(reward_amount, reward_name), closed(true),
+//   then loaded (the next video cached, as the SDK's autocache reports it).
 // Showing an unavailable ad returns false and reports failed-to-load on the next frame.
 using System;
 using AppodealAds.Unity.Common;
@@ -59,7 +60,9 @@ namespace AppodealAds.Unity.Api
                 inFrames(
                     () => { if (rewarded_video_listener != null) rewarded_video_listener.onRewardedVideoShown(); },
                     () => { if (rewarded_video_listener != null) rewarded_video_listener.onRewardedVideoFinished(amount, name); },
-                    () => { if (rewarded_video_listener != null) rewarded_video_listener.onRewardedVideoClosed(true); });
+                    () => { if (rewarded_video_listener != null) rewarded_video_listener.onRewardedVideoClosed(true); },
+                    // Autocache: the next video is loaded after one is shown, and reported.
+                    () => { if (rewarded_video_listener != null) rewarded_video_listener.onRewardedVideoLoaded(); });
             }
             return true;
         }

@@ -30,6 +30,12 @@ namespace GameServer
         public readonly ServerState state;
 
         /// <summary>
+        /// While set, the server drops every connection (HttpContext.Abort), as a server that is down:
+        /// the client gets no response at all.
+        /// </summary>
+        public volatile bool is_down;
+
+        /// <summary>
         /// The mails "sent" so far, oldest first (also at GET /_test/mails).
         /// </summary>
         public IReadOnlyList<Mail> mails
@@ -62,10 +68,21 @@ namespace GameServer
             builder.WebHost.ConfigureKestrel(options => options.Listen(IPAddress.Loopback, port));
 
             WebApplication app = builder.Build();
+            StandInServer server = null;
+            app.Use(async (HttpContext context, RequestDelegate next) =>
+            {
+                if (server != null && server.is_down)
+                {
+                    context.Abort();
+                    return;
+                }
+                await next(context);
+            });
             mapRoutes(app, state);
 
             await app.StartAsync();
-            return new StandInServer(app, state);
+            server = new StandInServer(app, state);
+            return server;
         }
 
         public Task WaitForShutdownAsync()

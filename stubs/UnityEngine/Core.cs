@@ -322,6 +322,8 @@ namespace UnityEngine
         public void SetParent(Transform new_parent) { SetParent(new_parent, true); }
         public void SetParent(Transform new_parent, bool worldPositionStays)
         {
+            // As the engine does, a parent that is the object itself or below it is refused.
+            for (Transform t = new_parent; t != null; t = t.parent_transform) if (t == this) return;
             Vector3 world_position = position;
             Quaternion world_rotation = rotation;
             Vector3 world_scale = lossyScale;

@@ -22,8 +22,14 @@ public static class ServerFixture
     [ModuleInitializer]
     internal static void startWithTheTestAssembly()
     {
+        // The tests may run from a build folder outside the repository: point the engine at its
+        // Resources folder.
+        if (Environment.GetEnvironmentVariable("GAME_RESOURCES") == null)
+            Environment.SetEnvironmentVariable("GAME_RESOURCES", System.IO.Path.GetFullPath(System.IO.Path.Combine(sourceFolder(), "../../Resources")));
         start();
     }
+
+    static string sourceFolder([CallerFilePath] string path = "") { return System.IO.Path.GetDirectoryName(path); }
 #pragma warning restore CA2255
 
     public static StandInServer start()

@@ -1,0 +1,631 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Shop, loot crates, skills, achievements, experience, demo items and augments, each driven from
+// the screen handler a player reaches, in the shared world at the main menu.
+[Collection("Game")]
+public class EconomyTests
+{
+    public EconomyTests(GameWorld world)
+    {
+        // The world has no language file in Resources/ yet, so the start leaves the language unset;
+        // these screens are read in the default language.
+        if (string.IsNullOrEmpty(Localizer.current_language_name)) Localizer.current_language_name = "US English";
+    }
+
+    // ---- helpers: screen objects as a scene would hold them ----
+
+    static GameObject child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    static void set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException(field);
+    }
+
+    static object call(object target, string method)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+    }
+
+    static object staticField(Type type, string field)
+    {
+        return type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+    }
+
+    // The guest's snapshot as PlayerDatabase.saveAllAccountData left it in the saved prefs.
+    static SaveAllAccountDataAPI.AllAccountData saved()
+    {
+        var accounts = JsonUtility.FromJson<SaveAllAccountDataAPI.AccountData>(ObscuredPrefs.GetString("account_data", null));
+        return accounts.accounts.First(a => a != null && a.username == Account.username);
+    }
+
+    static string messageShown()
+    {
+        var window = (MessageWindowUI)staticField(typeof(UIManager), "message_window_ui");
+        return window.gameObject.activeSelf ? window.GetComponentInChildren<Text>().text : null;
+    }
+
+    static void closeMessage()
+    {
+        ((MessageWindowUI)staticField(typeof(UIManager), "message_window_ui")).gameObject.SetActive(false);
+    }
+
+    static void setTokens(int amount)
+    {
+        if (Account.deul_tokens > amount) Account.removeDeulTokens(Account.deul_tokens - amount);
+        else Account.addDeulTokensWithoutModifier(amount - Account.deul_tokens);
+    }
+
+    // The main menu's screen root: NewMainMenuUI with its named buttons, the canvas and the screens.
+    static GameObject mainMenu(Action<GameObject> add_screens)
+    {
+        GameObject root = child(null, "NewMainMenuUI");
+        root.SetActive(false);
+        foreach (string name in new[] { "SupportEmail", "MessageOfTheDayNumber", "LootCrateNewItemsAmountNumber" })
+            child(root, name, typeof(Text));
+        child(root, "LogoutUI");
+        child(root, "MainMenuCanvas");
+        foreach (string name in new[] { "MessageOfTheDayButton", "ShopButton", "LootCrateButton", "PlayButton", "CustomizeButton", "OptionsButton", "DemoItemsButton", "QuitButton", "StatsButton" })
+            child(root, name, typeof(Button));
+        add_screens(root);
+        root.AddComponent<NewMainMenuUI>();
+        root.SetActive(true);
+        return root;
+    }
+
+    // ---- 1. Shop ----
+
+    static ShopUI openShop(out GameObject template)
+    {
+        GameObject shop = child(null, "ShopUI");
+        shop.SetActive(false);
+        foreach (string name in new[] { "ContentTabButton", "IAPTabButton", "PurchaseButton", "ShopCloseButton" })
+            child(shop, name, typeof(Image), typeof(Button));
+        child(child(shop, "AugmentsTabButton", typeof(Image), typeof(Button)), "Label", typeof(Text));
+        foreach (string name in new[] { "DeulTokenCostText", "ItemNameText", "ItemDescriptionText", "TokensText" })
+            child(shop, name, typeof(Text));
+        child(shop, "ItemImage", typeof(Image));
+        GameObject panel = child(shop, "ShopItemsPanel");
+        template = child(null, "ShopItemUI", typeof(Image), typeof(ShopItemUI));
+        ShopUI ui = shop.AddComponent<ShopUI>();
+        ui.shop_items_panel_object = panel;
+        ui.shop_item_ui_prefab = template;
+        set(ui, "account_deul_tokens", GameManager.findGameObjectInChildrenAndSelf(shop, "TokensText").GetComponent<Text>());
+        shop.SetActive(true);
+        Engine.Frame();
+        return ui;
+    }
+
+    static ShopItemUI row(ShopUI shop, string name)
+    {
+        return shop.shop_items_panel_object.GetComponentsInChildren<ShopItemUI>(true).First(r => r.content_item.name == name);
+    }
+
+    [Fact]
+    public void ShopListsWhatCanBeBoughtAndBuysWithTokens()
+    {
+        var character = CharacterInventory.getUnownedCharacterDefinitions().First();
+        CharacterInventory.unlockCharacter(character.name);
+        ShopUI shop = openShop(out GameObject template);
+        try
+        {
+            var rows = shop.shop_items_panel_object.GetComponentsInChildren<ShopItemUI>(true);
+            var listed = rows.Select(r => (string)r.content_item.name).ToList();
+            var expected = CharacterInventory.getUnlockedAndPurchasableCharactersDefinitions().Cast<ContentItem>()
+                .Concat(WeaponInventory.getUnlockedAndPurchasableWeaponsDefinitions())
+                .Concat(AugmentInventory.getUnlockedAndPurchasableAugmentDefinitions()).Select(c => (string)c.name);
+            Assert.Subset(new HashSet<string>(listed), new HashSet<string>(expected));
+            Assert.Contains(listed, n => AugmentInventory.augment_definitions.ContainsKey(n));
+
+            ShopItemUI item = row(shop, character.name);
+            item.shopItemSelect_Button();
+            Assert.Equal(new[] { (string)character.translated_name, (string)character.translated_description, character.deul_token_cost.ToString() },
+                new[] { "ItemNameText", "ItemDescriptionText", "DeulTokenCostText" }.Select(n => GameManager.findGameObjectInChildrenAndSelf(shop.gameObject, n).GetComponent<Text>().text));
+
+            // Too few tokens: refused, nothing changes.
+            setTokens(character.deul_token_cost - 1);
+            shop.purchase_Button();
+            Assert.Equal("Not enough tokens.", messageShown());
+            closeMessage();
+            Assert.Equal(character.deul_token_cost - 1, (int)Account.deul_tokens);
+            Assert.False(CharacterInventory.owned_characters.ContainsKey(character.name));
+
+            // Enough: bought through the inventory, tokens taken, the row gone, saved.
+            setTokens(character.deul_token_cost + 5);
+            shop.purchase_Button();
+            Engine.Frame();
+            Assert.Equal(5, (int)Account.deul_tokens);
+            Assert.True(CharacterInventory.owned_characters.ContainsKey(character.name));
+            Assert.DoesNotContain(shop.shop_items_panel_object.GetComponentsInChildren<ShopItemUI>(true), r => r.content_item.name == character.name);
+            Assert.Equal(5, (int)saved().deul_tokens);
+            Assert.Contains(saved().owned_characters, c => c.name == character.name);
+        }
+        finally { UnityEngine.Object.Destroy(shop.gameObject); UnityEngine.Object.Destroy(template); Engine.Frame(); }
+    }
+
+    [Fact]
+    public void ShopBuysAnAugmentStackAndKeepsItsRow()
+    {
+        ShopUI shop = openShop(out GameObject template);
+        try
+        {
+            shop.augmentTab_Button();
+            Engine.Frame();
+            var augment = AugmentInventory.getUnlockedAndPurchasableAugmentDefinitions().First();
+            int stacks = AugmentInventory.unequipped_owned_augment_stacks.Count;
+            row(shop, augment.name).shopItemSelect_Button();
+            setTokens(augment.deul_token_cost);
+            shop.purchase_Button();
+            Engine.Frame();
+            Assert.Equal(0, (int)Account.deul_tokens);
+            Assert.Equal(stacks + 1, AugmentInventory.unequipped_owned_augment_stacks.Count);
+            Assert.NotNull(row(shop, augment.name));
+            Assert.Equal(stacks + 1, saved().unequipped_owned_augment_stacks.Count);
+        }
+        finally { UnityEngine.Object.Destroy(shop.gameObject); UnityEngine.Object.Destroy(template); Engine.Frame(); }
+    }
+
+    // ---- 2. Loot crates ----
+
+    static ICollection<ObscuredString> unlockedOf(ContentItem.InventoryEnumType type)
+    {
+        switch (type)
+        {
+            case ContentItem.InventoryEnumType.Breakable: return BreakableInventory.owned_breakables.Keys;
+            case ContentItem.InventoryEnumType.BulletTrail: return BulletTrailInventory.unlocked_bullet_trails.Keys;
+            case ContentItem.InventoryEnumType.Character: return CharacterInventory.unlocked_characters.Keys;
+            case ContentItem.InventoryEnumType.FashionItem: return FashionItemInventory.unlocked_fashion_items.Keys;
+            case ContentItem.InventoryEnumType.Gift: return GiftInventory.owned_gifts.Keys;
+            case ContentItem.InventoryEnumType.Scene: return SceneInventory.unlocked_scenes.Keys;
+            default: return WeaponInventory.unlocked_weapons.Keys;
+        }
+    }
+
+    // The crate screen under the main menu: LootCrateUI, its reveal panel and the box it spawns.
+    static GameObject lootCrateScreen(GameObject root, out GameObject box_template)
+    {
+        GameObject screen = child(root, "LootCrateUI");
+        screen.SetActive(false);
+        GameObject content = child(screen, "LootCrateContentUI");
+        content.SetActive(false);
+        child(content, "UnlockedContentIcon", typeof(Image));
+        foreach (string name in new[] { "ItemNameText", "ItemDescriptionText", "ItemUnlockedText", "ContinueText" })
+            child(content, name, typeof(Text));
+        content.AddComponent<LootCrateContentUI>();
+        LootCrateUI ui = screen.AddComponent<LootCrateUI>();
+        ui.close_button = child(screen, "CloseButton", typeof(Button)).GetComponent<Button>();
+        ui.loot_crate_count_text = child(screen, "CrateCountText", typeof(Text)).GetComponent<Text>();
+
+        box_template = child(null, "LootBox");
+        box_template.SetActive(false);
+        box_template.AddComponent<AudioSource>();
+        LootBoxOpener opener = box_template.AddComponent<LootBoxOpener>();
+        set(opener, "animator", box_template.AddComponent<Animator>());
+        set(opener, "particle_system", box_template.AddComponent<ParticleSystem>());
+        opener.chain_1_parts = new[] { child(box_template, "Chain1", typeof(Rigidbody)) };
+        opener.chain_2_parts = new[] { child(box_template, "Chain2", typeof(Rigidbody)) };
+        opener.chain_3_parts = new[] { child(box_template, "Chain3", typeof(Rigidbody)) };
+        set(ui, "loot_box_prefab", box_template);
+        return screen;
+    }
+
+    // Breaks the three chains and waits for the reveal panel.
+    static LootCrateContentUI breakOpen(GameObject screen)
+    {
+        LootCrateUI ui = screen.GetComponent<LootCrateUI>();
+        for (int i = 0; i < 3; i++) ui.breakChain_Button();
+        LootCrateContentUI content = screen.GetComponentInChildren<LootCrateContentUI>(true);
+        GameWorld.runUntil(() => content.gameObject.activeSelf, 300);
+        return content;
+    }
+
+    static string text(GameObject root, string name)
+    {
+        return GameManager.findGameObjectInChildrenAndSelf(root, name).GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void LootCratesOpenFromTheMainMenuUnlockAndSave()
+    {
+        Account.loot_crates = 0;
+        ExperienceManager.earnUnlockCrate();
+        ExperienceManager.earnUnlockCrate();
+        GameObject screen = null, template = null;
+        GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
+        try
+        {
+            call(menu.GetComponent<NewMainMenuUI>(), "lootCrate_Button");
+            Assert.True(screen.activeSelf);
+            Assert.False(GameManager.findGameObjectInChildrenAndSelf(menu, "MainMenuCanvas").activeSelf);
+            Assert.Equal("Crates: 2", screen.GetComponent<LootCrateUI>().loot_crate_count_text.text);
+
+            // One crate used; its items come from what was locked, are unlocked, saved and shown one by one.
+            LootCrateContentUI content = breakOpen(screen);
+            var items = content.loot_crate.content_item_uis;
+            Assert.Equal(1, (int)Account.loot_crates);
+            Assert.Equal(4, items.Count);
+            Assert.All(items, item => Assert.Contains((ObscuredString)(string)item.name, unlockedOf(item.type)));
+            Assert.Equal(1, (int)saved().loot_crates);
+            foreach (var item in items)
+            {
+                Assert.Equal((string)item.name, text(content.gameObject, "ItemNameText"));
+                content.continue_Button();
+            }
+            Assert.False(content.gameObject.activeSelf);
+            Engine.Frame();
+            Assert.Single(screen.GetComponentsInChildren<LootBoxOpener>());   // the next box, a crate being left
+
+            // Nothing left to unlock: the crate is still used, shows nothing, and the screen closes with no crates left.
+            ContentUnlocker.unlockRandomItems(1000);
+            content = breakOpen(screen);
+            Assert.Empty(content.loot_crate.content_item_uis);
+            Assert.Equal(0, (int)Account.loot_crates);
+            content.continue_Button();
+            Assert.False(screen.activeSelf);
+            Assert.True(GameManager.findGameObjectInChildrenAndSelf(menu, "MainMenuCanvas").activeSelf);
+            Assert.Equal("0", text(menu, "LootCrateNewItemsAmountNumber"));
+
+            // No crates: refused with a message.
+            call(menu.GetComponent<NewMainMenuUI>(), "lootCrate_Button");
+            Assert.False(screen.activeSelf);
+            Assert.Equal("You have no crates to open.", messageShown());
+            closeMessage();
+        }
+        finally
+        {
+            ContentUnlocker.buildContentUnlocker();
+            UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); Engine.Frame();
+        }
+    }
+
+    [Fact]
+    public void LevelUpCrateUnlocksShowsTheNoticeAndATapShowsTheBox()
+    {
+        GameObject notice = child(null, "LevelUpNotificationUI");
+        notice.SetActive(false);
+        GameObject canvas = child(notice, "LevelUpNotificationCanvas");
+        child(canvas, "Title", typeof(Text));
+        child(canvas, "Body", typeof(Text));
+        notice.AddComponent<LevelUpNotificationUI>().screen_button = child(canvas, "ScreenButton", typeof(Button)).GetComponent<Button>();
+        notice.SetActive(true);
+        GameObject screen = null, template = null;
+        GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
+        try
+        {
+            screen.SetActive(true);
+            ExperienceManager.levelUp();
+            int tokens = Account.deul_tokens, stacks = AugmentInventory.unequipped_owned_augment_stacks.Count;
+            ContentUnlocker.activateLevelBasedLootCrate(1);
+            Assert.Equal(tokens + 10000, (int)Account.deul_tokens);   // the level's token reward
+            Assert.InRange(AugmentInventory.unequipped_owned_augment_stacks.Count, stacks + 3, stacks + 4);   // one augment pack
+            Assert.Equal(tokens + 10000, (int)saved().deul_tokens);
+            Assert.True(canvas.activeSelf);
+            Assert.Equal("Congratulations!", canvas.GetComponentsInChildren<Text>()[0].text);
+
+            screen.GetComponentInChildren<LootBoxOpener>(true).gameObject.SetActive(false);
+            notice.GetComponent<LevelUpNotificationUI>().screen_button.onClick.Invoke();
+            Assert.False(canvas.activeSelf);
+            Assert.True(screen.GetComponentInChildren<LootBoxOpener>(true).gameObject.activeSelf);
+        }
+        finally { UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); UnityEngine.Object.Destroy(notice); Engine.Frame(); }
+    }
+
+    // ---- 7. Experience and levels ----
+
+    [Fact]
+    public void ExperienceRaisesLevelsWithACrateAndASkillPointShownOnTheBar()
+    {
+        UIManager.cancelExperienceBarRewardDisplay();
+        UIManager.displayExperienceBar();
+        ExperienceUI bar = (ExperienceUI)staticField(typeof(UIManager), "experience_ui");
+        try
+        {
+            Engine.Frame();
+            int level = ExperienceManager.player_level, crates = Account.loot_crates, points = SkillInventory.calculateTotalSkillPointsAvailable();
+            int needed = ExperienceManager.total_experience_to_level - ExperienceManager.current_experience_toward_leveling;
+            ExperienceManager.experienceEarned(new Experience.Earning(needed + 7, DateTime.UtcNow));
+            Assert.Equal(level + 1, (int)ExperienceManager.player_level);
+            Assert.Equal(7, (int)ExperienceManager.current_experience_toward_leveling);
+            Assert.Equal(crates + 1, (int)Account.loot_crates);
+            Assert.Equal(points + 1, (int)SkillInventory.calculateTotalSkillPointsAvailable());
+            Assert.Equal("Level Up!", text(bar.gameObject, "LevelUpText"));
+            Assert.Equal(",  +1 SP", text(bar.gameObject, "SPEarnedText"));
+
+            GameWorld.runUntil(() => !GameManager.findGameObjectInChildrenAndSelf(bar.gameObject, "LevelUpText").GetComponent<Text>().enabled, 600);
+            Engine.RunFrames(2);
+            Assert.Equal((level + 1).ToString(), text(bar.gameObject, "CurrentLevelText"));
+            Slider slider = GameManager.findGameObjectInChildrenAndSelf(bar.gameObject, "ExperienceBar").GetComponent<Slider>();
+            Assert.Equal(7f, slider.value);
+            Assert.Equal((float)(int)ExperienceManager.total_experience_to_level, slider.maxValue);
+        }
+        finally { UIManager.hideExperienceBar(); }
+    }
+
+    // ---- 3/4. Customize and skills ----
+
+    static GameObject customizeScreen(GameObject root)
+    {
+        GameObject screen = child(root, "CustomizeUI");
+        screen.SetActive(false);
+        for (int i = 1; i <= 8; i++) child(screen, "DescriptionTextField" + i, typeof(Text));
+        foreach (string name in new[] { "BulletTrailButton", "CharacterButton", "FashionItemButton", "SkillsButton", "WeaponButton", "CloseButton", "ResetButton", "SaveAndCloseButton" })
+            child(screen, name, typeof(Image), typeof(Button));
+        child(screen, "ButtonsLayout");
+        foreach (string kind in new[] { "BulletTrail", "Character", "FashionItem", "Weapon" })
+            child(child(screen, kind + "IconSelectPanel"), kind + "SelectionDisplay");
+        GameObject skills = child(screen, "SkillsPanel");
+        skills.SetActive(false);
+        skills.AddComponent<NewSkillsUI>();
+        CustomizeUI ui = screen.AddComponent<CustomizeUI>();
+        ui.customize_ui_prefab_displayer_object = child(screen, "PrefabDisplayer");
+        ui.character_holder = child(ui.customize_ui_prefab_displayer_object, "CharacterHolder");
+        return screen;
+    }
+
+    static void press(GameObject root, string button)
+    {
+        GameManager.findGameObjectInChildrenAndSelf(root, button).GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void SkillsSpendTakeBackResetAndSaveOnClose()
+    {
+        while (SkillInventory.calculateTotalSkillPointsAvailable() < 2) ExperienceManager.levelUp();
+        int available = SkillInventory.calculateTotalSkillPointsAvailable();
+        GameObject screen = null;
+        GameObject menu = mainMenu(root => screen = customizeScreen(root));
+        try
+        {
+            call(menu.GetComponent<NewMainMenuUI>(), "customize_Button");
+            press(screen, "SkillsButton");
+            Engine.Frame();
+            NewSkillsUI skills = screen.GetComponentInChildren<NewSkillsUI>();
+            NewSkillUI[] rows = skills.GetComponentsInChildren<NewSkillUI>();
+            Assert.Equal(SkillInventory.skill_definitions.Keys.Select(k => (string)k).TakeWhile(n => n != "Projectile Knockback Force" && n != "Special Charge Rate" && n != "Adrenaline"),
+                rows.Select(r => (string)r.skill_placeholder.name));
+            Assert.Equal(available.ToString(), text(screen, "DescriptionTextField2"));
+
+            NewSkillUI row = rows[0];
+            string name = row.skill_placeholder.name;
+            int owned = SkillInventory.owned_skills[name].current_points;
+            press(row.gameObject, "PlusButtonImage");
+            press(row.gameObject, "PlusButtonImage");
+            press(row.gameObject, "MinusButtonImage");
+            Assert.Equal(available - 1, (int)skills.available_points);
+            Assert.Equal(owned + 1, (int)row.skill_placeholder.current_skill);
+            press(row.gameObject, "MinusButtonImage");
+            press(row.gameObject, "MinusButtonImage");   // refused below the points already owned
+            Assert.Equal(owned, (int)row.skill_placeholder.current_skill);
+            Assert.Equal(available, (int)skills.available_points);
+
+            // Spending every point, then no more.
+            for (int i = 0; i < available + 1; i++) press(rows[i % rows.Length].gameObject, "PlusButtonImage");
+            Assert.Equal(0, (int)skills.available_points);
+            press(screen, "ResetButton");
+            Engine.Frame();
+            Assert.Equal(available, (int)skills.available_points);
+            Assert.Equal(owned, (int)skills.GetComponentsInChildren<NewSkillUI>()[0].skill_placeholder.current_skill);
+
+            press(skills.GetComponentsInChildren<NewSkillUI>()[0].gameObject, "PlusButtonImage");
+            Engine.Frame();
+            skills.closeUI();
+            Assert.Equal(owned + 1, (int)SkillInventory.owned_skills[name].current_points);
+            Assert.Equal(owned + 1, (int)saved().owned_skills.First(k => k.name == name).current_points);
+            Assert.Equal(available - 1, (int)SkillInventory.calculateTotalSkillPointsAvailable());
+        }
+        finally { UnityEngine.Object.Destroy(menu); Engine.Frame(); }
+    }
+
+    // ---- 6. Achievements ----
+
+    [Fact]
+    public void EarningAnAchievementRewardsOnceShowsTheNoticeAndSaves()
+    {
+        GameObject notice = child(null, "AchievementUnlockUI");
+        notice.SetActive(false);
+        child(notice, "Name", typeof(Text));
+        child(notice, "Description", typeof(Text));
+        child(notice, "Icon", typeof(Image));
+        child(notice, "Panel", typeof(Animator));
+        notice.AddComponent<AchievementUnlockUI>();
+        notice.SetActive(true);
+        GameMode.GameModeType mode = GameManager.current_game_mode_type;
+        try
+        {
+            GameManager.current_game_mode_type = GameMode.GameModeType.Survival;   // as a running Survival game sets it
+            var achievement = AchievementInventory.getUnownedAchievements().First(a => a.game_mode_types.Contains(GameMode.GameModeType.Survival) && a.deul_token_reward > 0);
+            int tokens = Account.deul_tokens;
+            AchievementInventory.acquireAchievement(achievement.code_name);
+            AchievementInventory.acquireAchievement(achievement.code_name);
+            Assert.Equal(tokens + achievement.deul_token_reward, (int)Account.deul_tokens);
+            Assert.True(AchievementInventory.owned_achievements.ContainsKey(achievement.code_name));
+            Assert.Equal(tokens + achievement.deul_token_reward, (int)saved().deul_tokens);
+            Assert.Contains(saved().owned_achievements, a => a.name == achievement.code_name);
+            Engine.Frame();
+            Assert.Equal((string)achievement.name, text(notice, "Name"));
+            Assert.Equal((string)achievement.description, text(notice, "Description"));
+        }
+        finally { GameManager.current_game_mode_type = mode; UnityEngine.Object.Destroy(notice); Engine.Frame(); }
+    }
+
+    [Fact]
+    public void AchievementsScreenListsEveryAchievementAndShowsTheChosenOne()
+    {
+        GameObject screen = child(null, "AchievementsUI");
+        screen.SetActive(false);
+        GameObject template = child(null, "AchievementUI", typeof(Image), typeof(AchievementUI));
+        AchievementsUI ui = screen.AddComponent<AchievementsUI>();
+        ui.achievements_panel_object = child(screen, "AchievementsPanel");
+        ui.achievement_ui_prefab = template;
+        ui.achievement_name_text = child(screen, "AchievementNameText", typeof(Text)).GetComponent<Text>();
+        ui.achievement_description_text = child(screen, "AchievementDescriptionText", typeof(Text)).GetComponent<Text>();
+        screen.SetActive(true);
+        try
+        {
+            Engine.RunFrames(2);
+            AchievementUI[] tiles = ui.achievements_panel_object.GetComponentsInChildren<AchievementUI>();
+            Assert.Equal(AchievementInventory.achievement_definitions.Values, tiles.Select(t => t.achievement));
+            tiles[1].achievementSelect_Button();
+            Assert.Same(tiles[1].gameObject, ui.selected_achievement);
+            Assert.Equal((string)tiles[1].achievement.description, ui.achievement_description_text.text);
+        }
+        finally { UnityEngine.Object.Destroy(screen); UnityEngine.Object.Destroy(template); Engine.Frame(); }
+    }
+
+    // ---- 8. Demo items ----
+
+    [Fact]
+    public void DemoPackIsLentAfterARewardedAdAndExpiresAfterTwoHours()
+    {
+        GameObject ads = child(null, "AdManager", typeof(AdManager));
+        GameObject screen = null;
+        GameObject menu = mainMenu(root =>
+        {
+            screen = child(root, "DemoItemsUI");
+            screen.SetActive(false);
+            DemoItemsUI ui = screen.AddComponent<DemoItemsUI>();
+            set(ui, "demo_items_text", child(screen, "DemoItemsText", typeof(Text)).GetComponent<Text>());
+            set(ui, "demo_time_remaining_text", child(screen, "TimeRemainingText", typeof(Text)).GetComponent<Text>());
+            set(ui, "watch_ad_button", child(screen, "WatchAdButton", typeof(Button)).GetComponent<Button>());
+            set(ui, "close_button", child(screen, "CloseButton", typeof(Button)).GetComponent<Button>());
+        });
+        try
+        {
+            DemoItemInventory.current_demo_pack = null;
+            call(menu.GetComponent<NewMainMenuUI>(), "demoItems_Button");
+            var pack = DemoItemInventory.current_demo_pack;
+            string character = pack.character_names[0];
+            Assert.Contains(character + "\n", text(screen, "DemoItemsText"));
+
+            press(screen, "WatchAdButton");
+            GameWorld.runUntil(() => pack.ad_has_been_watched, 100);
+            Assert.Equal("Enjoy these items for the next 2 hours!", messageShown());
+            closeMessage();
+            Assert.False(GameManager.findGameObjectInChildrenAndSelf(screen, "WatchAdButton").GetComponent<Button>().interactable);
+            string weapon = pack.weapon_names[0];
+            Assert.True(DemoItemInventory.demo_weapons.ContainsKey(weapon));   // no weapon but the default is owned here
+            Assert.Contains((ObscuredString)weapon, WeaponInventory.usable_weapon_names);
+            {
+                WeaponInventory.setCurrentWeapon(weapon);
+                Assert.Equal(weapon, (string)WeaponInventory.current_owned_weapon.name);
+
+                // Two hours on, as the scene-load check sees it: the loan is gone and the default weapon is back.
+                foreach (var item in DemoItemInventory.demo_weapons.Values) item.demo_end_datetime = item.demo_end_datetime.AddMinutes(-120);
+                DemoItemInventory.checkDemoItemExpirations();
+                Assert.Empty(DemoItemInventory.demo_weapons);
+                Assert.DoesNotContain((ObscuredString)weapon, WeaponInventory.usable_weapon_names);
+                Assert.Equal("Sandy Eagle", (string)WeaponInventory.current_owned_weapon.name);
+            }
+        }
+        finally
+        {
+            foreach (var kind in new[] { ContentItem.InventoryEnumType.BulletTrail, ContentItem.InventoryEnumType.Character, ContentItem.InventoryEnumType.FashionItem, ContentItem.InventoryEnumType.Scene, ContentItem.InventoryEnumType.Weapon })
+                DemoItemInventory.getDemoContentItemsByType(kind).Clear();
+            WeaponInventory.setCurrentWeapon("Sandy Eagle");
+            CharacterInventory.setCurrentCharacter("Pooli");
+            UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(ads); Engine.Frame();
+        }
+    }
+
+    // ---- 5. Augments in a game mode ----
+
+    [Fact]
+    public void EquippedAugmentsAreCreatedActAndExpireByRoundsRunsAndTime()
+    {
+        var unequipped = AugmentInventory.unequipped_owned_augment_stacks.ToArray();
+        var razor = new AugmentInventory.OwnedAugmentStack("Razor Projectiles");      // 3 rounds
+        var fast = new AugmentInventory.OwnedAugmentStack("Always Fast Motion");      // 1 run
+        var double_xp = new AugmentInventory.OwnedAugmentStack("Double XP");          // 3600 seconds
+        var survival = GameMode.GameModeType.Survival;
+        float time_scale = Time.timeScale;
+        try
+        {
+            // Equipping (the selector's save) starts the time-based one at once.
+            AugmentInventory.setOwnedAugmentStacks(unequipped, new[] { razor, fast, double_xp });
+            Assert.True(AugmentInventory.equipped_augment_object_references["Double XP"].GetComponent<TimeBasedAugmentObject>().is_active);
+
+            // As a Survival game starts: created and switched on; fast motion speeds the game up.
+            AugmentInventory.instantiateAugmentStackObjectsByGameModeType(survival);
+            AugmentInventory.activateAugmentStacksByGameModeType(survival);
+            GameObject razor_object = AugmentInventory.equipped_augment_object_references["Razor Projectiles"];
+            Assert.True(razor_object.GetComponent<AugmentObject>().is_active);
+            Assert.Equal(2f, Time.timeScale);
+
+            AugmentInventory.deactivateAugmentStacksByGameModeType(survival);
+            Assert.Equal(time_scale, Time.timeScale);
+
+            // Rounds count down and end at zero; a run ends the one-run stack.
+            AugmentInventory.roundEnd();
+            AugmentInventory.roundEnd();
+            Assert.Equal(1f, (float)razor.expiration_amount_remaining);
+            AugmentInventory.roundEnd();
+            AugmentInventory.runEnd();
+            Engine.Frame();
+            Assert.True(razor_object == null);
+            Assert.Equal(new[] { double_xp }, AugmentInventory.equipped_owned_augment_stacks);
+
+            // An hour after activation the time-based stack is gone.
+            double_xp.activation_datetime = ((DateTime)double_xp.activation_datetime).AddSeconds(-3600);
+            AugmentInventory.cleanUpTimeBasedOwnedAugmentStacks();
+            Assert.Empty(AugmentInventory.equipped_owned_augment_stacks);
+            Assert.False(AugmentInventory.equipped_augment_object_references.ContainsKey("Double XP"));
+        }
+        finally
+        {
+            AugmentInventory.destroyAugmentStackObjectsByGameModeType(survival);
+            AugmentInventory.setOwnedAugmentStacks(unequipped, new AugmentInventory.OwnedAugmentStack[0]);
+            AugmentInventory.equipped_augment_object_references.Clear();
+            Time.timeScale = time_scale;
+            Engine.Frame();
+        }
+    }
+
+    [Fact]
+    public void CustomizeListsOwnedCharactersPreviewsTheChoiceAndSavesIt()
+    {
+        var other = CharacterInventory.character_definitions.Values.First(c => c.name != "Pooli");
+        CharacterInventory.acquireCharacter(other.name);
+        GameObject screen = null;
+        GameObject menu = mainMenu(root => screen = customizeScreen(root));
+        try
+        {
+            call(menu.GetComponent<NewMainMenuUI>(), "customize_Button");
+            press(screen, "CharacterButton");
+            IconSelectionObjectUI[] icons = GameManager.findGameObjectInChildrenAndSelf(screen, "CharacterSelectionDisplay").GetComponentsInChildren<IconSelectionObjectUI>();
+            Assert.Equal(CharacterInventory.usable_character_names.Select(n => (string)n), icons.Select(i => (string)i.content_item.name));
+
+            icons.First(i => i.content_item.name == other.name).GetComponent<Button>().onClick.Invoke();
+            Assert.Equal((string)other.name, text(screen, "DescriptionTextField2"));
+            Assert.Equal((string)other.description, text(screen, "DescriptionTextField4"));
+            Assert.StartsWith((string)other.clean_name, ((GameObject)typeof(CustomizeUI).GetField("character_object", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen.GetComponent<CustomizeUI>())).name);
+
+            press(screen, "SaveAndCloseButton");
+            Assert.Equal((string)other.name, (string)CharacterInventory.current_owned_character.name);
+            Assert.Equal((string)other.name, (string)saved().current_character_name);
+            Assert.Equal((string)other.name, text(screen, "DescriptionTextField2"));   // back to the loadout summary
+        }
+        finally
+        {
+            CharacterInventory.setCurrentCharacter("Pooli");
+            PlayerDatabase.saveAllAccountData((e, a) => { });
+            UnityEngine.Object.Destroy(menu); Engine.Frame();
+        }
+    }
+}

@@ -434,7 +434,7 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes current mixer volumes to DeviceData so the next Awake restores them, then persists
+    /// Writes current mixer volumes to DeviceData so the next start's device data load restores them, then persists
     /// them through PlayerDatabase; pitch and lowpass are not saved.
     /// </summary>
     public void saveAudioSettings()

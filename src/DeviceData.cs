@@ -187,6 +187,16 @@ public static class DeviceData {
 
             ambient_volume = device_settings.initial_ambient_volume;
 
+            // The AudioManager (first scene) applied the volumes in its Awake, before this load.
+            if (AudioManager.instance != null)
+            {
+                AudioManager.instance.setVolume(master_volume, AudioManager.SoundType.Master);
+                AudioManager.instance.setVolume(music_volume, AudioManager.SoundType.Music);
+                AudioManager.instance.setVolume(sound_volume, AudioManager.SoundType.Sound);
+                AudioManager.instance.setVolume(voice_volume, AudioManager.SoundType.Voice);
+                AudioManager.instance.setVolume(ambient_volume, AudioManager.SoundType.Ambient);
+            }
+
             automattically_advance = device_settings.initial_auto_advance;
 
             progress = 1.0f;

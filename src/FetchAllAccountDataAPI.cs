@@ -127,9 +127,9 @@ public static class FetchAllAccountDataAPI {
                         if (account_data.username == Account.username) {
                             final_all_account_data = account_data;
                             // Folds the single play_session_stat into the play_session_stats list,
-                            // creating the list when it is missing. The record is not cleared
-                            // afterwards, so each later lookup appends it again.
-                            if (final_all_account_data.play_session_stat != null) {
+                            // creating the list when it is missing, unless it is the session still
+                            // running (saved earlier in this session), which stays the current one.
+                            if (final_all_account_data.play_session_stat != null && (StatisticRecorder.play_session_stat == null || final_all_account_data.play_session_stat.start_datetime.unix_timestamp != StatisticRecorder.play_session_stat.start_datetime.unix_timestamp)) {
                                 if(final_all_account_data.play_session_stats == null) {
                                     final_all_account_data.play_session_stats = new List<StatisticRecorder.PlaySessionStat>();
                                 }

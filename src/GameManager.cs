@@ -271,6 +271,7 @@ public class GameManager : MonoBehaviour
     static public void changeGameModeType(NewGameMode.GameModeType game_mode_type)
     {
         PrefManager.savePrefs();
+        current_game_mode_type = (GameMode.GameModeType)game_mode_type;
 
         GameObject game_mode_object;
 

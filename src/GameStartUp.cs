@@ -128,6 +128,7 @@ public class GameStartUp : MonoBehaviour
         {
             progress = 0f;
             ContentUnlocker.buildContentUnlocker();
+            AugmentInventory.startAugmentInventory();
             ALTARIOSceneManager.random_scene_manager = new RandomSceneManager();
             // Waits one frame before reporting done.
             yield return 0;

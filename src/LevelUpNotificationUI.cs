@@ -20,6 +20,8 @@ public class LevelUpNotificationUI : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
         ContentUnlocker.level_up_notification_ui_script = this;
+        // Each level-up brings its level's crate, which shows this notification.
+        ExperienceManager.onPlayerLevelUp += () => ContentUnlocker.activateLevelBasedLootCrate(1);
         
         // The canvas starts hidden, so the dialog appears only through showLevelUpNotification.
         canvas_object = GameManager.findGameObjectInChildrenAndSelf(gameObject, NOTIFICATION_CANVAS, true);

@@ -82,6 +82,7 @@ public class MainMenuUIManager : GameModeUIManager {
 			else{
 				logout_login_button_object.GetComponentInChildren<Text> ().text = "Log In";
 			}
+			loadUpWelcomeMessage ();
 		}
 			
 

@@ -54,7 +54,7 @@ public static class MessageOfTheDayInformation {
 
         /// <summary>
         /// When the request fails, messages stay enabled only if some were already loaded before.
-        /// On success the ad interval is reset from duels_per_ad. The downloaded flag is raised in
+        /// On success the ad interval is set from duels_per_ad. The downloaded flag is raised in
         /// both cases, so the loader is always released.
         /// </summary>
         protected void processMessageOfTheDayDefinitionsCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions, MessageOfTheDayDefinition[] the_message_of_the_day_definitions, AdData the_ad_data) {
@@ -72,7 +72,12 @@ public static class MessageOfTheDayInformation {
                 // The original value is stored separately so the countdown can be reset back to it
                 // later.
                 Account.levels_till_next_interstitial_original_value = ad_data.duels_per_ad;
-                Account.levels_till_next_interstitial = Account.levels_till_next_interstitial_original_value;
+                // Filled once per session (as MainMenuUI does), so a later menu visit does not
+                // reset the countdown the player has already advanced.
+                if (!Account.updated_interstitial_rules) {
+                    Account.updated_interstitial_rules = true;
+                    Account.levels_till_next_interstitial = Account.levels_till_next_interstitial_original_value;
+                }
             }
 
             message_of_the_day_definitions_are_downloaded = true;

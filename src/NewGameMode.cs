@@ -197,12 +197,14 @@ public abstract class NewGameMode : MonoBehaviour
 		//to tell the game to start game stuff.
 		run_has_started = true;
 		run_is_over = false;
+		AugmentInventory.instantiateAugmentStackObjectsByGameModeType((GameMode.GameModeType)game_mode_type);
 	}
 
 	protected virtual void roundStart()
 	{
 		//stupid and very hacky, but it works for now.
 		prepareLevel();
+		AugmentInventory.activateAugmentStacksByGameModeType((GameMode.GameModeType)game_mode_type);
 
 		round_has_started = true;
 		round_is_over = false;
@@ -315,6 +317,8 @@ public abstract class NewGameMode : MonoBehaviour
 	{
 		round_has_started = false;
 		round_is_over = true;
+		AugmentInventory.deactivateAugmentStacksByGameModeType((GameMode.GameModeType)game_mode_type);
+		AugmentInventory.roundEnd();
 
 		letGoOfSceneObjects();
 
@@ -363,6 +367,8 @@ public abstract class NewGameMode : MonoBehaviour
 	{
 		run_has_started = false;
 		run_is_over = true;
+		AugmentInventory.destroyAugmentStackObjectsByGameModeType((GameMode.GameModeType)game_mode_type);
+		AugmentInventory.runEnd();
 	}
 
 	protected virtual void restartGameMode()
@@ -396,13 +402,15 @@ public abstract class NewGameMode : MonoBehaviour
 
 	public virtual void endGameMode()
 	{
-        TimeManager.instance.Pause();
         Debug.Log("endGameMode");
         // This must be set before roundEnd so that roundEnd skips its local save and the save
         // callback then quits the mode.
         game_mode_is_over = true;
 		roundEnd();
 		runEnd();
+        // Paused after the augments are switched off, so the unpause in quitGameMode restores the
+        // normal speed rather than an augment's.
+        TimeManager.instance.Pause();
 
 		PlayerDatabaseUtils.enableRequestUI("GameMode.endGameMode()");
 		saveAllAccountData(false);

@@ -69,18 +69,17 @@ public class NewSkillsUI : MonoBehaviour
         customize_ui.setDescriptionFields("Current Available SP:", null, null, null, null, null, null, null);
         available_points = SkillInventory.calculateTotalSkillPointsAvailable();
 
-        // Each of these checks uses break and ends the whole loop, so no row is made for the
-        // matched skill or for any skill enumerated after it.
+        // These three skills get no row; every other skill is listed.
         foreach (var skill in SkillInventory.skill_definitions)
         {
             if (skill.Value.name == "Adrenaline")
-                break;
+                continue;
 
             if (skill.Value.name == "Special Charge Rate")
-                break;
+                continue;
 
             if (skill.Value.name == "Projectile Knockback Force")
-                break;
+                continue;
 
             GameObject new_skill_obj = Instantiate(skill_ui_prefab) as GameObject;
             new_skill_obj.transform.SetParent(this.gameObject.transform, false);

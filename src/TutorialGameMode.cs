@@ -103,7 +103,7 @@ public class TutorialGameMode : GameMode
 	
     public override void initializeGameMode()
     {
-        // These values must be set before startGameMode and base.initializeGameMode run, since
+        // These values must be set before startGameMode and the set-up below run, since
         // both come after them.
         GAME_MODE_TYPE = GameModeType.Tutorial;
         OVERLAY_UI_PREFAB_NAME = "TutorialGameModeOverlayUI";
@@ -115,7 +115,10 @@ public class TutorialGameMode : GameMode
 
         startGameMode();
 
-        base.initializeGameMode();
+        // The base's set-up without its random level: the play menu loads "TutorialSurvival".
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += initializeOnSceneLoad;
+        loadUI();
+        AchievementInventory.startListening("shot_ground", AchievementInventory.checkGroundShot);
     }
 	
     public override void cleanUpGameMode()

@@ -299,6 +299,9 @@ public class AccountTests : IDisposable
 
             Assert.Equal(guest_tokens + 15, (int)Account.deul_tokens);
             Assert.True(WeaponInventory.owned_weapons.ContainsKey(weapon));
+            // (issue 7) The session still running, saved with the progress, is not recorded again
+            // as a finished one by the load.
+            Assert.DoesNotContain(StatisticRecorder.play_session_stats, s => s.start_datetime.unix_timestamp == StatisticRecorder.play_session_stat.start_datetime.unix_timestamp);
         }
         finally
         {

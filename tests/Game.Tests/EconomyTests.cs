@@ -304,15 +304,15 @@ public class EconomyTests
         child(canvas, "Title", typeof(Text));
         child(canvas, "Body", typeof(Text));
         notice.AddComponent<LevelUpNotificationUI>().screen_button = child(canvas, "ScreenButton", typeof(Button)).GetComponent<Button>();
+        var level_up_listeners = ExperienceManager.onPlayerLevelUp;
         notice.SetActive(true);
         GameObject screen = null, template = null;
         GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
         try
         {
             screen.SetActive(true);
-            ExperienceManager.levelUp();
             int tokens = Account.deul_tokens, stacks = AugmentInventory.unequipped_owned_augment_stacks.Count;
-            ContentUnlocker.activateLevelBasedLootCrate(1);
+            ExperienceManager.experienceEarned(new Experience.Earning(ExperienceManager.total_experience_to_level - ExperienceManager.current_experience_toward_leveling + 1, DateTime.UtcNow));
             Assert.Equal(tokens + 10000, (int)Account.deul_tokens);   // the level's token reward
             Assert.InRange(AugmentInventory.unequipped_owned_augment_stacks.Count, stacks + 3, stacks + 4);   // one augment pack
             Assert.Equal(tokens + 10000, (int)saved().deul_tokens);
@@ -324,7 +324,7 @@ public class EconomyTests
             Assert.False(canvas.activeSelf);
             Assert.True(screen.GetComponentInChildren<LootBoxOpener>(true).gameObject.activeSelf);
         }
-        finally { UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); UnityEngine.Object.Destroy(notice); Engine.Frame(); }
+        finally { ExperienceManager.onPlayerLevelUp = level_up_listeners; UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); UnityEngine.Object.Destroy(notice); Engine.Frame(); }
     }
 
     // ---- 7. Experience and levels ----
@@ -398,7 +398,7 @@ public class EconomyTests
             Engine.Frame();
             NewSkillsUI skills = screen.GetComponentInChildren<NewSkillsUI>();
             NewSkillUI[] rows = skills.GetComponentsInChildren<NewSkillUI>();
-            Assert.Equal(SkillInventory.skill_definitions.Keys.Select(k => (string)k).TakeWhile(n => n != "Projectile Knockback Force" && n != "Special Charge Rate" && n != "Adrenaline"),
+            Assert.Equal(SkillInventory.skill_definitions.Keys.Select(k => (string)k).Where(n => n != "Projectile Knockback Force" && n != "Special Charge Rate" && n != "Adrenaline"),   // Luck, listed after the hidden ones, too
                 rows.Select(r => (string)r.skill_placeholder.name));
             Assert.Equal(available.ToString(), text(screen, "DescriptionTextField2"));
 
@@ -547,53 +547,124 @@ public class EconomyTests
     // ---- 5. Augments in a game mode ----
 
     [Fact]
-    public void EquippedAugmentsAreCreatedActAndExpireByRoundsRunsAndTime()
+    public void EquippedAugmentsAreCreatedInSurvivalActAndCountDownByRoundsAndRuns()
     {
         var unequipped = AugmentInventory.unequipped_owned_augment_stacks.ToArray();
+        var equipped = AugmentInventory.equipped_owned_augment_stacks.ToArray();
         var razor = new AugmentInventory.OwnedAugmentStack("Razor Projectiles");      // 3 rounds
+        var homing = new AugmentInventory.OwnedAugmentStack("Homing Projectiles") { expiration_amount_remaining = 1 };   // its last round
         var fast = new AugmentInventory.OwnedAugmentStack("Always Fast Motion");      // 1 run
-        var double_xp = new AugmentInventory.OwnedAugmentStack("Double XP");          // 3600 seconds
-        var survival = GameMode.GameModeType.Survival;
-        float time_scale = Time.timeScale;
+        int errors_before = Engine.errors.Count;
+        SurvivalTests.prepare();
+        AugmentInventory.setOwnedAugmentStacks(new AugmentInventory.OwnedAugmentStack[0], new[] { razor, homing, fast });   // as the selector saves them
         try
         {
-            // Equipping (the selector's save) starts the time-based one at once.
-            AugmentInventory.setOwnedAugmentStacks(unequipped, new[] { razor, fast, double_xp });
-            Assert.True(AugmentInventory.equipped_augment_object_references["Double XP"].GetComponent<TimeBasedAugmentObject>().is_active);
-
-            // As a Survival game starts: created and switched on; fast motion speeds the game up.
-            AugmentInventory.instantiateAugmentStackObjectsByGameModeType(survival);
-            AugmentInventory.activateAugmentStacksByGameModeType(survival);
+            // The run creates the equipped stacks' objects and switches them on: fast motion doubles the speed.
+            NewSurvivalGameMode survival = SurvivalTests.startRun();
             GameObject razor_object = AugmentInventory.equipped_augment_object_references["Razor Projectiles"];
+            GameObject homing_object = AugmentInventory.equipped_augment_object_references["Homing Projectiles"];
             Assert.True(razor_object.GetComponent<AugmentObject>().is_active);
             Assert.Equal(2f, Time.timeScale);
 
-            AugmentInventory.deactivateAugmentStacksByGameModeType(survival);
-            Assert.Equal(time_scale, Time.timeScale);
+            // A round ends: round stacks count down, the one at its last round is gone.
+            SurvivalTests.shootEnemy(survival);
+            SurvivalTests.tapToContinue();
+            SurvivalTests.untilNextDuel(survival, 2);
+            Assert.Equal(2f, (float)razor.expiration_amount_remaining);
+            Assert.True(homing_object == null);
+            Assert.Equal(new[] { razor, fast }, AugmentInventory.equipped_owned_augment_stacks);
+            Assert.Equal(2f, Time.timeScale);
 
-            // Rounds count down and end at zero; a run ends the one-run stack.
-            AugmentInventory.roundEnd();
-            AugmentInventory.roundEnd();
+            // The run ends: the one-run stack is used up, the objects go, the speed is back, all saved.
+            SurvivalTests.endRun();
+            Assert.Equal(new[] { razor }, AugmentInventory.equipped_owned_augment_stacks);
             Assert.Equal(1f, (float)razor.expiration_amount_remaining);
-            AugmentInventory.roundEnd();
-            AugmentInventory.runEnd();
-            Engine.Frame();
             Assert.True(razor_object == null);
-            Assert.Equal(new[] { double_xp }, AugmentInventory.equipped_owned_augment_stacks);
-
-            // An hour after activation the time-based stack is gone.
-            double_xp.activation_datetime = ((DateTime)double_xp.activation_datetime).AddSeconds(-3600);
-            AugmentInventory.cleanUpTimeBasedOwnedAugmentStacks();
-            Assert.Empty(AugmentInventory.equipped_owned_augment_stacks);
-            Assert.False(AugmentInventory.equipped_augment_object_references.ContainsKey("Double XP"));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(new[] { "Razor Projectiles" }, saved().equipped_owned_augment_stacks.Select(a => (string)a.name));
         }
         finally
         {
-            AugmentInventory.destroyAugmentStackObjectsByGameModeType(survival);
-            AugmentInventory.setOwnedAugmentStacks(unequipped, new AugmentInventory.OwnedAugmentStack[0]);
+            if (GameManager.new_game_mode != null) SurvivalTests.endRun();
+            AugmentInventory.setOwnedAugmentStacks(unequipped, equipped);
             AugmentInventory.equipped_augment_object_references.Clear();
-            Time.timeScale = time_scale;
+            Time.timeScale = 1f;
+            PlayerDatabase.saveAllAccountData((e, a) => { });
             Engine.Frame();
+        }
+        Assert.Empty(Engine.errors.Skip(errors_before));
+    }
+
+    // The augments screen under the main menu's UI manager: one slot, the owned list, the close button.
+    static AugmentSelectorUI augmentsScreen(out GameObject root)
+    {
+        root = child(null, "MainMenuUIManager");
+        root.SetActive(false);
+        NonStaticUIManager ui_manager = root.AddComponent<NonStaticUIManager>();
+        ui_manager.error_message_ui_prefab = Resources.Load<GameObject>("ErrorMessageUI");
+        ui_manager.are_you_sure_ui_prefab = child(root, "AreYouSureUI");
+        ui_manager.raycast_blocker_ui_prefab = child(root, "RaycastBlocker");
+        ui_manager.loot_crate_notification_ui_object = child(root, "LootCrateNotification", typeof(Image));
+        child(ui_manager.loot_crate_notification_ui_object, "Text", typeof(Text));
+        GameObject screen = child(root, "AugmentsUI");
+        screen.SetActive(false);
+        child(child(screen, "CloseButton", typeof(Button)), "CloseButtonText", typeof(Text));
+        GameObject slots = child(screen, "AugmentSlotPanel");
+        child(slots, "Slot", typeof(AugmentSelectionSlot));
+        AugmentSelectorUI ui = screen.AddComponent<AugmentSelectorUI>();
+        ui.augment_slot_panel = slots;
+        ui.augment_selection_panel = child(screen, "AugmentSelectionPanel");
+        root.SetActive(true);
+        return ui;
+    }
+
+    [Fact]
+    public void AugmentsScreenEquipsIntoASlotRefusesDuplicatesAndConflictsAndSavesOnClose()
+    {
+        var unequipped = AugmentInventory.unequipped_owned_augment_stacks.ToArray();
+        var equipped = AugmentInventory.equipped_owned_augment_stacks.ToArray();
+        var owned = new[] { "Homing Projectiles", "Controllable Projectile", "Razor Projectiles", "Razor Projectiles" }.Select(n => new AugmentInventory.OwnedAugmentStack(n)).ToArray();
+        AugmentInventory.setOwnedAugmentStacks(owned, new AugmentInventory.OwnedAugmentStack[0]);
+        AugmentSelectorUI ui = augmentsScreen(out GameObject root);
+        NonStaticUIManager ui_manager = root.GetComponent<NonStaticUIManager>();
+        try
+        {
+            ui_manager.enableUIElement(ui.gameObject);   // the menu's augments object opens it
+            Engine.RunFrames(2);
+            AugmentSelectionSlot slot = ui.GetComponentInChildren<AugmentSelectionSlot>();
+            AugmentSelectionUI[] tiles = ui.augment_selection_panel.GetComponentsInChildren<AugmentSelectionUI>();
+            Assert.Equal(owned, tiles.Select(t => t.augment_stack));
+            Func<AugmentSelectionUI, AugmentSelectionUI> put = tile => { slot.slotSelect_Button(); tile.objectSelect_Button(); return slot.slotted_object?.GetComponent<AugmentSelectionUI>(); };
+
+            // A tile tapped twice goes to the free slot.
+            tiles[0].objectSelect_Button();
+            tiles[0].objectSelect_Button();
+            Assert.Same(tiles[0].gameObject, slot.slotted_object);
+
+            // A conflicting type is refused with a message; another augment takes the slot's place.
+            Assert.Same(tiles[0], put(tiles[1]));
+            Assert.Equal("Sorry \"Controllable Projectile\" cannot be equipped with \"Homing Projectiles\" already equipped.", ui_manager.error_message_ui.GetComponentInChildren<ErrorMessageUI>().error_message_text.text);
+            Assert.Same(tiles[2], put(tiles[2]));
+            Assert.Same(ui.augment_selection_panel.transform, tiles[0].transform.parent);
+            Assert.Same(tiles[2], put(tiles[3]));   // a second one of the same augment is refused
+
+            // The selected slot tapped again hands its tile back; then Homing goes in and closing saves.
+            slot.slotSelect_Button();
+            slot.slotSelect_Button();
+            Assert.Null(slot.slotted_object);
+            put(tiles[0]);
+            ui.close_Button();
+            Engine.Frame();
+            Assert.False(ui.gameObject.activeSelf);
+            Assert.Equal(new[] { owned[0] }, AugmentInventory.equipped_owned_augment_stacks);
+            Assert.Equal(3, AugmentInventory.unequipped_owned_augment_stacks.Count);
+            Assert.Equal(new[] { "Homing Projectiles" }, saved().equipped_owned_augment_stacks.Select(a => (string)a.name));
+        }
+        finally
+        {
+            AugmentInventory.setOwnedAugmentStacks(unequipped, equipped);
+            PlayerDatabase.saveAllAccountData((e, a) => { });
+            UnityEngine.Object.Destroy(root); UnityEngine.Object.Destroy(ui_manager.error_message_ui); Engine.Frame();
         }
     }
 

@@ -256,6 +256,28 @@ public class MenuTests
         }
     }
 
+    // 2. (issue 8) Going back to the menu keeps the interstitial countdown the duels advanced: the
+    // messages' ad data fills it once a session.
+    [Fact]
+    public void MenuVisitKeepsTheInterstitialCountdown()
+    {
+        run(MessageOfTheDayInformation.loadMessageOfTheDayData.callAsync(null));
+        GameWorld.runUntil(() => MessageOfTheDayInformation.loading_is_complete);
+        Assert.Equal(3, (int)Account.levels_till_next_interstitial_original_value);
+        Account.levels_till_next_interstitial = 1;
+        NewMainMenuUI menu = buildMainMenu();
+        try
+        {
+            GameWorld.runUntil(() => MessageOfTheDayInformation.loading_is_complete);
+            Assert.Equal(1, (int)Account.levels_till_next_interstitial);
+        }
+        finally
+        {
+            Account.levels_till_next_interstitial = Account.levels_till_next_interstitial_original_value;
+            UnityEngine.Object.Destroy(menu.gameObject);
+        }
+    }
+
     // 3. Each main-menu button opens its screen; crates need a crate; quit asks first.
     [Fact]
     public void MainMenuButtonsOpenTheirScreens()
@@ -515,6 +537,81 @@ public class MenuTests
         {
             foreach (GameObject go in new[] { credits_screen, credit_prefab, boards_screen, leader_prefab }) UnityEngine.Object.Destroy(go);
             Engine.Frame();
+        }
+    }
+
+    // The old main menu as its scene holds it: the UI manager and the menu manager on one object,
+    // the account HUD, the menu panel, and the welcome and login panels (hidden).
+    static (GameObject root, GameObject welcome, GameObject login) buildOldMainMenu()
+    {
+        GameObject root = new GameObject("MainMenuUIManager");
+        root.SetActive(false);
+        NonStaticUIManager ui_manager = root.AddComponent<NonStaticUIManager>();
+        foreach (string prefab in new[] { "error_message_ui", "are_you_sure_ui", "raycast_blocker_ui" })
+            set(ui_manager, prefab + "_prefab", child(root, prefab));
+        GameObject crates = child(root, "LootCrateNotification", typeof(Image));
+        text(crates, "Text");
+        ui_manager.loot_crate_notification_ui_object = crates;
+        GameObject hud = child(root, "AccountInfoOverlayUI");
+        child(child(hud, "Flag"), "Image", typeof(Image));
+        foreach (string name in new[] { "PlayerNickName", "DeulTokensText", "PlayerLevelValue", "LogInLogOutButtonText" }) text(hud, name);
+        child(hud, "LogoutButton", typeof(Button));
+        hud.AddComponent<AccountInfoOverlayUI>();
+        MainMenuUIManager manager = root.AddComponent<MainMenuUIManager>();
+        set(manager, "game_version", text(root, "GameVersion"));
+        manager.main_menu_ui = child(root, "MainMenuUI");
+        manager.welcome_message_ui = child(root, "WelcomeMessageUI", typeof(WelcomeMessageUI));
+        manager.login_ui = child(root, "LoginUI");
+        foreach (GameObject panel in new[] { manager.main_menu_ui, manager.welcome_message_ui, manager.login_ui }) panel.SetActive(false);
+        root.SetActive(true);
+        return (root, manager.welcome_message_ui, manager.login_ui);
+    }
+
+    // 3. A guest's first main menu shows the welcome message; the next one opens the login panel.
+    [Fact]
+    public void WelcomeMessageShowsOnce()
+    {
+        ObscuredPrefs.DeleteKey("has_seen_welcome_message");
+        var menus = new System.Collections.Generic.List<GameObject>();
+        try
+        {
+            var (first, welcome, login) = buildOldMainMenu();
+            menus.AddRange(new[] { first, first.GetComponent<NonStaticUIManager>().error_message_ui });
+            Engine.Frame();
+            Assert.Equal((true, false), (welcome.activeSelf, login.activeSelf));
+            UnityEngine.Object.Destroy(first);
+            Engine.Frame();
+
+            var (second, welcome_again, login_again) = buildOldMainMenu();
+            menus.AddRange(new[] { second, second.GetComponent<NonStaticUIManager>().error_message_ui });
+            Engine.Frame();
+            Assert.Equal((false, true), (welcome_again.activeSelf, login_again.activeSelf));
+        }
+        finally
+        {
+            ObscuredPrefs.DeleteKey("has_seen_welcome_message");
+            foreach (GameObject menu in menus) UnityEngine.Object.Destroy(menu);
+            Engine.Frame();
+        }
+    }
+
+    // 4. Volumes saved at one start reach the mixers when the next start loads the device data.
+    [Fact]
+    public void SavedVolumesReachTheMixersAfterALoad()
+    {
+        var types = new[] { AudioManager.SoundType.Master, AudioManager.SoundType.Music, AudioManager.SoundType.Sound, AudioManager.SoundType.Ambient, AudioManager.SoundType.Voice };
+        float[] before = types.Select(t => (float)AudioManager.instance.getVolume(t)).ToArray();
+        try
+        {
+            PlayerDatabase.saveAudioSettings(0.3f, 0.4f, 0.5f, 0.6f, 0.7f);
+            run(DeviceData.loadDeviceData.callAsync());
+            GameWorld.runUntil(() => DeviceData.loading_is_complete);
+            Assert.Equal(new[] { 0.3f, 0.4f, 0.5f, 0.6f, 0.7f }, types.Select(t => (float)AudioManager.instance.getVolume(t)));
+        }
+        finally
+        {
+            for (int i = 0; i < types.Length; i++) AudioManager.instance.setVolume(before[i], types[i]);
+            AudioManager.instance.saveAudioSettings();
         }
     }
 }

@@ -181,7 +181,8 @@ public class ModeTests : IDisposable
         GameWorld.runUntil(() => GameMode.player_scripts.Count == 2 && GameMode.player_scripts[0] != left && !mode.is_round_over, 400);
         GameWorld.runUntil(() => GameManager.fired_first_action_object_id == 1, 400);
 
-        // Both out of ammo: a draw, no point, the round is replayed.
+        // Both out of ammo: a draw, no point, the round is replayed (a round result: the game-over
+        // screen, whose draw texts are never reached, is not shown).
         left = (Player_LocalVersusGameMode)GameMode.player_scripts[0];
         right = (Player_LocalVersusGameMode)GameMode.player_scripts[1];
         Engine.Frame();
@@ -191,6 +192,7 @@ public class ModeTests : IDisposable
         Assert.True(mode.is_round_over);
         Assert.Equal(1, (int)mode.left_player_score);
         Assert.Equal(0, (int)mode.right_player_score);
+        Assert.False(mode.game_is_over);
         GameWorld.runUntil(() => GameMode.player_scripts[0] != left && !mode.is_round_over, 400);
 
         // The second left point reaches the limit: the winner is shown.
@@ -282,7 +284,7 @@ public class ModeTests : IDisposable
         Assert.Equal(tokens_before + 8, (int)Account.deul_tokens);
     }
 
-    // The tutorial: a random Survival level loads first (the mode's own load), then "TutorialSurvival".
+    // The tutorial's level, and the Survival levels its last step hands over to.
     void tutorialScenes()
     {
         foreach (string level_name in new[] { "Brazil", "London", "CountrysideDay", "CountrysideNight", "Junkyard", "Russia" })
@@ -296,10 +298,16 @@ public class ModeTests : IDisposable
         });
     }
 
+    // Starting the tutorial loads its level only (no random Survival level set up before it).
     static TutorialGameMode startTutorial()
     {
+        var loaded = new List<string>();
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> record = (s, m) => loaded.Add(s.name);
+        SceneManager.sceneLoaded += record;
         new GameObject("GameSelectUI").AddComponent<GameSelectUI>().playTutorial_Button();
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "TutorialSurvival" && UnityEngine.Object.FindObjectOfType<TransitionMessage>() != null, 20);
+        SceneManager.sceneLoaded -= record;
+        Assert.Equal(new[] { "TutorialSurvival" }, loaded);
         Engine.Frame();
         return Assert.IsType<TutorialGameMode>(GameManager.game_mode);
     }

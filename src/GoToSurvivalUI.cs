@@ -18,21 +18,6 @@ public class GoToSurvivalUI : AreYouSureUI, AreYouSureInterface
 		base.Start();
 	}
 
-	public override void initializeListeners()
-	{
-		base.initializeListeners();
-	}
-
-	public override void removeAreYouSureListeners()
-	{
-		base.removeAreYouSureListeners();
-	}
-
-	public override void enableAreYouSureUI()
-	{
-		base.enableAreYouSureUI();
-	}
-
 	//Yes Function
 	public override void yes_Button()
 	{

@@ -6,6 +6,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Shop, loot crates, skills, achievements, experience, demo items and augments, each driven from
 // the screen handler a player reaches, in the shared world at the main menu.
@@ -14,30 +15,9 @@ public class EconomyTests
 {
     public EconomyTests(GameWorld world)
     {
-        // The world has no language file in Resources/ yet, so the start leaves the language unset;
-        // these screens are read in the default language.
-        if (string.IsNullOrEmpty(Localizer.current_language_name)) Localizer.current_language_name = "US English";
     }
 
     // ---- helpers: screen objects as a scene would hold them ----
-
-    static GameObject child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
-    static void set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(field);
-    }
 
     static object call(object target, string method)
     {

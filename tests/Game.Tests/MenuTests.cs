@@ -9,6 +9,7 @@ using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Issue 8: languages, messages of the day, the main menu and its account HUD, options,
 // unlockables, statistics, credits and leaderboards, each from its entry on the shared world.
@@ -24,26 +25,6 @@ public class MenuTests
     static void run(IEnumerator routine)
     {
         new GameObject("MenuTestsRunner").AddComponent<CoroutineRunner>().StartCoroutine(routine);
-    }
-
-    // A serialized field, set as the scene sets it.
-    static void set(object target, string field, object value)
-    {
-        Type type = target as Type ?? target.GetType();
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(f.IsStatic ? null : target, value); return; }
-        }
-        throw new MissingFieldException(type.Name, field);
-    }
-
-    static GameObject child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        foreach (Type c in components) go.AddComponent(c);
-        return go;
     }
 
     static Text text(GameObject parent, string name) { return child(parent, name, typeof(Text)).GetComponent<Text>(); }
@@ -137,25 +118,6 @@ public class MenuTests
     }
 
     static void press(GameObject menu, string button_name) { find(menu, button_name).GetComponent<Button>().onClick.Invoke(); }
-
-    string startHost(string data_path, string proxy)
-    {
-        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + typeof(IntroSceneObjects).Assembly.Location + "\"")
-        {
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-        };
-        info.Environment["GAME_DATA_PATH"] = data_path;
-        info.Environment["http_proxy"] = proxy;
-        using (Process host = Process.Start(info))
-        {
-            host.ErrorDataReceived += (sender, e) => { };
-            host.BeginErrorReadLine();
-            string output = host.StandardOutput.ReadToEnd();
-            Assert.True(host.WaitForExit(120000));
-            return "exit " + host.ExitCode + "\n" + output;
-        }
-    }
 
     // 1. The Russian package is fetched and stored; setLanguage switches the bundled texts and the
     // item names.

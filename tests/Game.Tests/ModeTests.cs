@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // The older game-mode line (GameMode and its subclasses): Tutorial, Junk Shooting, Local Versus and
 // Puppet Masters, each started where the player starts it and played on the stand-ins. Levels are
@@ -86,15 +87,6 @@ public class ModeTests : IDisposable
         Transform pressed = panel.transform.Cast<Transform>()
             .First(r => GameManager.findGameObjectInChildrenAndSelf(r.gameObject, "MiniGameNameText").GetComponent<Text>().text == name);
         pressed.GetComponentInChildren<Button>(true).onClick.Invoke();
-    }
-
-    // Sets a serialized field the way the scene or prefab would.
-    static void set(object target, string name, object value)
-    {
-        FieldInfo field = null;
-        for (Type t = target.GetType(); field == null && t != null; t = t.BaseType)
-            field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        field.SetValue(target, value);
     }
 
     static GameObject child(GameObject parent, string name, params Type[] components)

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,28 +9,11 @@ public class StartTests : GameTest
 {
     readonly string server_url = ServerFixture.start().url.ToString();
 
-    // The host finds Resources/ above its working folder: start it in this test's source folder.
-    static string source_folder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
-
     string start(string proxy)
     {
-        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + typeof(IntroSceneObjects).Assembly.Location + "\"")
-        {
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            WorkingDirectory = source_folder(),
-        };
-        info.Environment["GAME_DATA_PATH"] = data_path;
-        info.Environment["http_proxy"] = proxy;
-        using (Process host = Process.Start(info))
-        {
-            host.ErrorDataReceived += (sender, e) => { };
-            host.BeginErrorReadLine();
-            string output = host.StandardOutput.ReadToEnd();
-            Assert.True(host.WaitForExit(120000));
-            Engine.Reset(); // reads the saved data the start left
-            return "exit " + host.ExitCode + "\n" + output;
-        }
+        string output = SceneObjects.startHost(data_path, proxy);
+        Engine.Reset(); // reads the saved data the start left
+        return output;
     }
 
     [Fact]

@@ -12,10 +12,10 @@ public class CharacterSpeech : MonoBehaviour, RecyclableInterface
 
     /* Private fields */
     //Speech Canvas (will be appear as a baloon around the head).
-    GameObject speech_canvas;
+    [SerializeField] GameObject speech_canvas;
 
     //Talk sound
-    AudioSource voice;
+    [SerializeField] AudioSource voice;
 
     //Items and lines
     [SerializeField] List<ObscuredString> lines = new List<ObscuredString>();

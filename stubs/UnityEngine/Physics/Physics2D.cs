@@ -42,11 +42,5 @@ namespace UnityEngine
                 ignored_pairs.Remove((collider2, collider1));
             }
         }
-
-        // Reads back what IgnoreCollision recorded.
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-        {
-            return ignored_pairs.Contains((collider1, collider2));
-        }
     }
 }

@@ -85,15 +85,6 @@ namespace UnityEngine
         private float pixels_per_unit = 100f;
 
         // pivot is given as a fraction of the rect (0..1), as in Unity.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            Sprite sprite = new Sprite();
-            sprite.rect = rect;
-            sprite.pivot = pivot;
-            sprite.pixels_per_unit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
-            return sprite;
-        }
-
         // The sprite's box in its own local space, in world units, around its pivot.
         public Bounds bounds
         {
@@ -132,13 +123,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        // A value never set reads as 0, as in Unity for a missing property.
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
         }
     }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class GameObject : Object
     {
@@ -161,10 +160,6 @@ namespace UnityEngine
         {
             for (Transform t = transform; t != null; t = t.parent) Engine.sendMessage(t.gameObject, methodName, value, true);
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transform.selfAndDescendants(true)) Engine.sendMessage(t.gameObject, methodName, value, value != null);
-        }
 
         // Finds an active object by name, or by a path of names ("Canvas/Panel").
         public static GameObject Find(string name)
@@ -185,13 +180,11 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.roots().SelectMany(r => r.transform.selfAndDescendants(false)).Select(t => t.gameObject).Where(g => g.tag == tag).ToArray();
         }
-        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
     }
 
     public class Component : Object
@@ -239,7 +232,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { game_object.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { game_object.SendMessage(methodName, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { game_object.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { game_object.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -264,27 +256,17 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Engine.findMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.routine == routine) c.stopped = true; }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines) if (c.method_name == methodName) c.stopped = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.stopped = true; }
 
         public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.cancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.cancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.isInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -316,8 +298,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parent) if (t == other) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
 
         public void SetParent(Transform new_parent) { SetParent(new_parent, true); }
         public void SetParent(Transform new_parent, bool worldPositionStays)
@@ -357,7 +337,6 @@ namespace UnityEngine
             }
             return current;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         public Vector3 position
         {
@@ -375,9 +354,7 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -387,39 +364,19 @@ namespace UnityEngine
             return new Vector3(div(local.x, s.x), div(local.y, s.y), div(local.z, s.z));
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Translate(Vector3 translation) { position += TransformDirection(translation); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return Activator.CreateInstance<T>(); }
     }
 
     public class TextAsset : Object

@@ -244,11 +244,6 @@ namespace UnityEngine
             invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
         }
 
-        internal static bool isInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.target == (object)target && i.method == method);
-        }
-
         static void runInvocations()
         {
             foreach (Invocation i in invocations.ToList())
@@ -270,19 +265,12 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, method_name = methodName(routine) };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             c.stack.Push(routine);
             owner.coroutines.Add(c);
             coroutines.Add(c);
             step(c);
             return c;
-        }
-
-        static string methodName(IEnumerator routine)
-        {
-            // The compiler names an iterator's class "<Method>d__N".
-            string n = routine.GetType().Name;
-            return n.StartsWith("<") && n.IndexOf('>') > 0 ? n.Substring(1, n.IndexOf('>') - 1) : n;
         }
 
         static void stepCoroutines(bool end_of_frame)
@@ -306,7 +294,7 @@ namespace UnityEngine
                 case CustomYieldInstruction custom: return custom.keepWaiting;
                 case Coroutine other: return !other.done;
                 case AsyncOperation op: return !op.isDone;
-                case WaitForEndOfFrame e: return false;
+                case WaitForEndOfFrame _: return false;
                 default: return Time.frameCount <= c.resume_frame;
             }
         }
@@ -547,7 +535,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method_name;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
         internal float resume_time;
@@ -562,7 +549,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -586,13 +572,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
@@ -600,6 +579,5 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : load_progress; } }
         public bool allowSceneActivation = true;
-        public int priority;
     }
 }

@@ -468,7 +468,7 @@ namespace UnityEngine
         private static bool IsEngineBase(Type type)
         {
             return type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour)
-                || type == typeof(MonoBehaviour) || type == typeof(ScriptableObject);
+                || type == typeof(MonoBehaviour);
         }
 
         private static bool IsSerializableType(Type type)

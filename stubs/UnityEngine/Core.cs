@@ -260,8 +260,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.routine == routine) c.stopped = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.stopped = true; }
 
-        public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time); }
         public void CancelInvoke() { Engine.cancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.cancelInvoke(this, methodName); }
 

@@ -32,7 +32,7 @@ namespace UnityEngine
         // Exceptions thrown by the game's messages and coroutines (the engine logs them and goes on).
         public static readonly List<Exception> errors = new List<Exception>();
 
-        class Invocation { public MonoBehaviour target; public string method; public float due; public float repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float due; }
 
         // Thread-safe: runs the action on the frame loop at the next frame.
         public static void Post(Action action) { posted.Enqueue(action); }
@@ -234,9 +234,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void invoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void invoke(MonoBehaviour target, string method, float delay)
         {
-            invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, repeat = repeat });
+            invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay });
         }
 
         internal static void cancelInvoke(MonoBehaviour target, string method)
@@ -250,7 +250,7 @@ namespace UnityEngine
             {
                 if (i.target.destroyed) { invocations.Remove(i); continue; }
                 if (Time.time < i.due) continue;
-                if (i.repeat >= 0f) i.due += Math.Max(i.repeat, frame_seconds); else invocations.Remove(i);
+                invocations.Remove(i);
                 call(i.target, i.method);
             }
         }

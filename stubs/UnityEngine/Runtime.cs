@@ -38,15 +38,12 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WP }
     public enum SystemLanguage { English, Portuguese, Russian, Unknown }
 
     public static class Application
     {
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static string version { get { return "1.0"; } }
-        public static bool isShowingSplashScreen { get { return false; } }
 
         // GAME_OFFLINE=1 makes the device report no connection.
         public static NetworkReachability internetReachability
@@ -70,12 +67,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { write("", message); }
         public static void LogWarning(object message) { write("Warning: ", message); }
         public static void LogError(object message) { write("Error: ", message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { write("Exception: ", exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 
@@ -132,11 +127,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             if (store.Remove(key)) File.WriteAllText(file, JsonSerializer.Serialize(store));
-        }
-        public static void DeleteAll()
-        {
-            store.Clear();
-            File.WriteAllText(file, "{}");
         }
         public static void Save() { }
     }

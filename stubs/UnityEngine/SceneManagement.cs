@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         internal string scene_name;
         public string name { get { return scene_name; } }
         public bool isLoaded { get { return scene_name != null; } }
-        public bool IsValid() { return scene_name != null; }
         public GameObject[] GetRootGameObjects()
         {
             return Engine.roots().Where(g => !g.dont_destroy_on_load).ToArray();

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float spatialBlend;
         public float dopplerLevel = 1f;

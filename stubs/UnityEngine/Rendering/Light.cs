@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         // Unity's defaults for a new light.
-        public float intensity = 1f;
         public float range = 10f;
     }
 

@@ -72,7 +72,6 @@ namespace UnityEngine
     {
         // Seconds a trail point lasts, and the trail's width at its head (Unity's defaults).
         public float time = 5f;
-        public float startWidth = 1f;
     }
 
     public class SkinnedMeshRenderer : Renderer

@@ -18,10 +18,6 @@ namespace UnityEngine
         public static int width = 1920;
         public static int height = 1080;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait = true;
-        public static bool autorotateToPortraitUpsideDown = true;
-        public static bool autorotateToLandscapeLeft = true;
-        public static bool autorotateToLandscapeRight = true;
     }
 
     public static class QualitySettings

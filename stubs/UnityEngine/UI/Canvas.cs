@@ -1,5 +1,4 @@
-// Stand-ins for the UI types Unity keeps in namespace UnityEngine (Canvas, CanvasGroup, Font, text
-// layout enums): they hold the values set on them; nothing is drawn.
+// Stand-ins for the UI types Unity keeps in namespace UnityEngine (Canvas, CanvasGroup, Font): they hold the values set on them; nothing is drawn.
 using System;
 
 namespace UnityEngine
@@ -17,29 +16,4 @@ namespace UnityEngine
 
     // A font asset; only passed from one Text to another.
     public class Font : Object { }
-
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
-    }
-
-    public enum HorizontalWrapMode
-    {
-        Wrap,
-        Overflow
-    }
-
-    public enum VerticalWrapMode
-    {
-        Truncate,
-        Overflow
-    }
 }

@@ -65,11 +65,6 @@ namespace UnityEngine.EventSystems
             get { return selected; }
         }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            this.selected = selected;
-        }
-
         public bool IsPointerOverGameObject()
         {
             return false;

@@ -29,11 +29,6 @@ namespace UnityEngine.UI
 
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public float lineSpacing { get; set; } = 1f;
-        public bool alignByGeometry { get; set; }
-        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-        public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
-        public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
     }
 
     public class Image : Graphic

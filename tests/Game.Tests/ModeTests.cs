@@ -206,6 +206,7 @@ public class ModeTests : IDisposable
     [Fact]
     public void JunkShooting_countdown_hits_multiplier_tokens_death_retry_and_quit()
     {
+        int errors_before = Engine.errors.Count;
         GameObject ground = null;
         scene("Warehouse", () =>
         {
@@ -270,6 +271,7 @@ public class ModeTests : IDisposable
         Assert.Equal(1, (int)mode.score_multiplier);
 
         // Quit: back to the menu; the collected token was credited only once.
+        Assert.Empty(Engine.errors.Skip(errors_before));
         game_over.quit_Button();
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 300);
         Assert.Null(GameManager.game_mode);
@@ -413,6 +415,7 @@ public class ModeTests : IDisposable
     [Fact]
     public void PuppetMasters_puppets_hits_winner_and_game_over()
     {
+        int errors_before = Engine.errors.Count;
         scene("Theater", () =>
         {
             level();
@@ -460,6 +463,7 @@ public class ModeTests : IDisposable
 
         // Quit from the game-over screen.
         Engine.Frame();
+        Assert.Empty(Engine.errors.Skip(errors_before));
         game_over.quit_Button();
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 300);
         Assert.Null(GameManager.game_mode);

@@ -953,6 +953,9 @@ public class NewSurvivalGameMode : NewGameMode {
 
 	protected void onPlayerRunOutOfAmmo() {
 		ready_for_round_end = true;
+		if (enemy_scripts.Count > 1) {
+			enemy_scripts[1].gameObject.SetActive(true);
+		}
 	}
 
 	protected void onEnemyRunOutOfAmmo() {

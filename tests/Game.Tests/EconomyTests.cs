@@ -474,7 +474,6 @@ public class EconomyTests
     [Fact]
     public void DemoPackIsLentAfterARewardedAdAndExpiresAfterTwoHours()
     {
-        GameObject ads = child(null, "AdManager", typeof(AdManager));
         GameObject screen = null;
         GameObject menu = mainMenu(root =>
         {
@@ -520,7 +519,7 @@ public class EconomyTests
                 DemoItemInventory.getDemoContentItemsByType(kind).Clear();
             WeaponInventory.setCurrentWeapon("Sandy Eagle");
             CharacterInventory.setCurrentCharacter("Pooli");
-            UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(ads); Engine.Frame();
+            UnityEngine.Object.Destroy(menu); Engine.Frame();
         }
     }
 

@@ -84,8 +84,8 @@ public class LevelUpNotificationUI : MonoBehaviour
     
     public void defaultClose_Button()
     {
-        // Needs showLevelUpNotification to have set the crate UI first, or this dereferences null.
-        loot_box_ui_script.showLootBox();
+        // The menu's crate screen shows the box; in a mode it is gone and the notice just closes.
+        if (loot_box_ui_script) loot_box_ui_script.showLootBox();
         canvas_object.SetActive(false);
     }
 }

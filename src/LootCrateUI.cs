@@ -37,7 +37,6 @@ public class LootCrateUI : MonoBehaviour
         // Searched from the root, including inactive objects, because the content panel starts
         // hidden.
         item_unlock_ui_script = transform.root.GetComponentInChildren<LootCrateContentUI>(true);
-        ContentUnlocker.loot_box_ui_script = this;
     }
 
     void OnEnable()
@@ -97,6 +96,13 @@ public class LootCrateUI : MonoBehaviour
 
     public void showLootBox()
     {
+        // A closed screen is opened instead: opening spawns the box and shows it.
+        if (instantiated_loot_box == null)
+        {
+            GetComponentInParent<NewMainMenuUI>().hideMainMenuCanvas();
+            gameObject.SetActive(true);
+            return;
+        }
         instantiated_loot_box.SetActive(true);
         setUpCanvasProperties(SceneManager.GetActiveScene().name == "MainMenu");
         // Each new box starts with empty result lists.

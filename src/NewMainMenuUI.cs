@@ -101,6 +101,7 @@ public class NewMainMenuUI : MonoBehaviour
 
 		shop_ui = GetComponentInChildren<ShopUI>(true);
 		loot_crate_ui = GetComponentInChildren<LootCrateUI>(true);
+		ContentUnlocker.loot_box_ui_script = loot_crate_ui;
 		game_select_ui = GetComponentInChildren<GameSelectUI>(true);
 		customize_ui = GetComponentInChildren<CustomizeUI>(true);
 		demo_items_ui = GetComponentInChildren<DemoItemsUI>(true);

@@ -3,7 +3,7 @@ using BestHTTP;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class PlayerDatabase2 : MonoBehaviour {
-    public static  ObscuredString username;
+    public static  ObscuredString username { get { return Account.username; } }
 
     public static PlayerDatabase2 instance;
 

@@ -105,7 +105,7 @@ namespace UnityEngine
             PlayerPrefs.reload();
         }
 
-        static void run(Action action)
+        internal static void run(Action action)
         {
             try { action(); }
             catch (Exception e) { report(e); }

@@ -64,8 +64,11 @@ namespace UnityEngine.SceneManagement
         {
             Engine.unloadScene();
             active = new Scene { scene_name = name };
-            if (Engine.scene_builders.TryGetValue(name, out Action build)) build();
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            // A script's exception is logged and the load goes on, as in the engine.
+            if (Engine.scene_builders.TryGetValue(name, out Action build)) Engine.run(build);
+            if (sceneLoaded != null)
+                foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+                    Engine.run(() => handler(active, LoadSceneMode.Single));
         }
 
         internal static void reset()

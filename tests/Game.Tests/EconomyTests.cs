@@ -53,23 +53,6 @@ public class EconomyTests
         else Account.addDeulTokensWithoutModifier(amount - Account.deul_tokens);
     }
 
-    // The main menu's screen root: NewMainMenuUI with its named buttons, the canvas and the screens.
-    static GameObject mainMenu(Action<GameObject> add_screens)
-    {
-        GameObject root = child(null, "NewMainMenuUI");
-        root.SetActive(false);
-        foreach (string name in new[] { "SupportEmail", "MessageOfTheDayNumber", "LootCrateNewItemsAmountNumber" })
-            child(root, name, typeof(Text));
-        child(root, "LogoutUI");
-        child(root, "MainMenuCanvas");
-        foreach (string name in new[] { "MessageOfTheDayButton", "ShopButton", "LootCrateButton", "PlayButton", "CustomizeButton", "OptionsButton", "DemoItemsButton", "QuitButton", "StatsButton" })
-            child(root, name, typeof(Button));
-        add_screens(root);
-        root.AddComponent<NewMainMenuUI>();
-        root.SetActive(true);
-        return root;
-    }
-
     // ---- 1. Shop ----
 
     static ShopUI openShop(out GameObject template)
@@ -178,34 +161,6 @@ public class EconomyTests
         }
     }
 
-    // The crate screen under the main menu: LootCrateUI, its reveal panel and the box it spawns.
-    static GameObject lootCrateScreen(GameObject root, out GameObject box_template)
-    {
-        GameObject screen = child(root, "LootCrateUI");
-        screen.SetActive(false);
-        GameObject content = child(screen, "LootCrateContentUI");
-        content.SetActive(false);
-        child(content, "UnlockedContentIcon", typeof(Image));
-        foreach (string name in new[] { "ItemNameText", "ItemDescriptionText", "ItemUnlockedText", "ContinueText" })
-            child(content, name, typeof(Text));
-        content.AddComponent<LootCrateContentUI>();
-        LootCrateUI ui = screen.AddComponent<LootCrateUI>();
-        ui.close_button = child(screen, "CloseButton", typeof(Button)).GetComponent<Button>();
-        ui.loot_crate_count_text = child(screen, "CrateCountText", typeof(Text)).GetComponent<Text>();
-
-        box_template = child(null, "LootBox");
-        box_template.SetActive(false);
-        box_template.AddComponent<AudioSource>();
-        LootBoxOpener opener = box_template.AddComponent<LootBoxOpener>();
-        set(opener, "animator", box_template.AddComponent<Animator>());
-        set(opener, "particle_system", box_template.AddComponent<ParticleSystem>());
-        opener.chain_1_parts = new[] { child(box_template, "Chain1", typeof(Rigidbody)) };
-        opener.chain_2_parts = new[] { child(box_template, "Chain2", typeof(Rigidbody)) };
-        opener.chain_3_parts = new[] { child(box_template, "Chain3", typeof(Rigidbody)) };
-        set(ui, "loot_box_prefab", box_template);
-        return screen;
-    }
-
     // Breaks the three chains and waits for the reveal panel.
     static LootCrateContentUI breakOpen(GameObject screen)
     {
@@ -278,19 +233,13 @@ public class EconomyTests
     [Fact]
     public void LevelUpCrateUnlocksShowsTheNoticeAndATapShowsTheBox()
     {
-        GameObject notice = child(null, "LevelUpNotificationUI");
-        notice.SetActive(false);
-        GameObject canvas = child(notice, "LevelUpNotificationCanvas");
-        child(canvas, "Title", typeof(Text));
-        child(canvas, "Body", typeof(Text));
-        notice.AddComponent<LevelUpNotificationUI>().screen_button = child(canvas, "ScreenButton", typeof(Button)).GetComponent<Button>();
-        var level_up_listeners = ExperienceManager.onPlayerLevelUp;
-        notice.SetActive(true);
+        // The notice the start's scene holds; the menu's crate screen is closed.
+        LevelUpNotificationUI notice = UnityEngine.Object.FindObjectOfType<LevelUpNotificationUI>();
+        GameObject canvas = notice.canvas_object;
         GameObject screen = null, template = null;
         GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
         try
         {
-            screen.SetActive(true);
             int tokens = Account.deul_tokens, stacks = AugmentInventory.unequipped_owned_augment_stacks.Count;
             ExperienceManager.experienceEarned(new Experience.Earning(ExperienceManager.total_experience_to_level - ExperienceManager.current_experience_toward_leveling + 1, DateTime.UtcNow));
             Assert.Equal(tokens + 10000, (int)Account.deul_tokens);   // the level's token reward
@@ -299,12 +248,13 @@ public class EconomyTests
             Assert.True(canvas.activeSelf);
             Assert.Equal("Congratulations!", canvas.GetComponentsInChildren<Text>()[0].text);
 
-            screen.GetComponentInChildren<LootBoxOpener>(true).gameObject.SetActive(false);
-            notice.GetComponent<LevelUpNotificationUI>().screen_button.onClick.Invoke();
+            // The tap closes the notice and opens the crate screen, which shows the box.
+            notice.screen_button.onClick.Invoke();
             Assert.False(canvas.activeSelf);
-            Assert.True(screen.GetComponentInChildren<LootBoxOpener>(true).gameObject.activeSelf);
+            Assert.True(screen.activeSelf);
+            Assert.True(screen.GetComponentInChildren<LootBoxOpener>().gameObject.activeSelf);
         }
-        finally { ExperienceManager.onPlayerLevelUp = level_up_listeners; UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); UnityEngine.Object.Destroy(notice); Engine.Frame(); }
+        finally { UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); Engine.Frame(); }
     }
 
     // ---- 7. Experience and levels ----
@@ -357,11 +307,6 @@ public class EconomyTests
         ui.customize_ui_prefab_displayer_object = child(screen, "PrefabDisplayer");
         ui.character_holder = child(ui.customize_ui_prefab_displayer_object, "CharacterHolder");
         return screen;
-    }
-
-    static void press(GameObject root, string button)
-    {
-        GameManager.findGameObjectInChildrenAndSelf(root, button).GetComponent<Button>().onClick.Invoke();
     }
 
     [Fact]

@@ -117,7 +117,6 @@ public class MenuTests
         return menu;
     }
 
-    static void press(GameObject menu, string button_name) { find(menu, button_name).GetComponent<Button>().onClick.Invoke(); }
 
     // 1. The Russian package is fetched and stored; setLanguage switches the bundled texts and the
     // item names.

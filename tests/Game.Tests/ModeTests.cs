@@ -145,12 +145,12 @@ public class ModeTests : IDisposable
         // The set-up screen: the score limit wraps within 1-99; confirm starts the match.
         LocalVersusGameModeSetupUI setup = ui<LocalVersusGameModeSetupUI>();
         Assert.True(setup.gameObject.activeInHierarchy);
-        setup.downArrow_Button();
+        press(setup.gameObject, "DownArrowButton");
         Assert.Equal("99", setup.score_limit_text.text);
-        setup.upArrow_Button();
-        setup.upArrow_Button();
+        press(setup.gameObject, "UpArrowButton");
+        press(setup.gameObject, "UpArrowButton");
         Assert.Equal("02", setup.score_limit_text.text);
-        setup.confirm_Button();
+        press(setup.gameObject, "ConfirmButton");
         Assert.Equal(2, (int)mode.score_target);
         Assert.True(mode.isGameStarted());
         Assert.Equal("2", ui<LocalVersusGameModeOverlayUI>().target_score_text.text);
@@ -196,9 +196,9 @@ public class ModeTests : IDisposable
         Assert.True(game_over.gameObject.activeInHierarchy);
         Assert.Equal("Left Player Won!", game_over.player_who_won_text_object.GetComponent<Text>().text);
 
-        // Quit from the game-over screen's dialog: back to the menu, the mode gone.
-        QuitLocalVersusUI quit = new GameObject("QuitLocalVersusUI").AddComponent<QuitLocalVersusUI>();
-        quit.yes_Button();
+        // Quit from the game-over screen: back to the menu, the mode gone.
+        Engine.Frame();
+        press(game_over.gameObject, "QuitButton");
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 5);
         Assert.Null(GameManager.game_mode);
     }
@@ -265,14 +265,14 @@ public class ModeTests : IDisposable
         Assert.True(game_over.gameObject.activeInHierarchy);
 
         // Retry: a new level with a living player and the multiplier back to 1.
-        game_over.retry_Button();
+        press(game_over.gameObject, "RetryButton");
         GameWorld.runUntil(() => GameMode.player_scripts.Count == 1 && GameMode.player_scripts[0] != player && !mode.game_is_over, 300);
         Assert.False(game_over.gameObject.activeInHierarchy);
         Assert.Equal(1, (int)mode.score_multiplier);
 
         // Quit: back to the menu; the collected token was credited only once.
         Assert.Empty(Engine.errors.Skip(errors_before));
-        game_over.quit_Button();
+        press(game_over.gameObject, "QuitButton");
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 300);
         Assert.Null(GameManager.game_mode);
         Assert.Equal(tokens_before + 8, (int)Account.deul_tokens);
@@ -390,22 +390,22 @@ public class ModeTests : IDisposable
         // Pause and resume from the pause screen: time stops and runs again.
         PauseUI pause = ui<PauseUI>();
         Assert.True(pause.gameObject.activeInHierarchy);
-        pause.pauseGame_Button();
+        press(pause.gameObject, "PauseButton");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(GameManager.findGameObjectInChildrenAndSelf(pause.gameObject, "PausePanel").activeSelf);
-        pause.resumeGame_Button();
+        press(pause.gameObject, "ResumeButton");
         Assert.Equal(1f, Time.timeScale);
 
         // The overlay's game-over timer shows the tutorial's game-over screen; play again hides it.
         overlay.enableGameOverUIAfterDelay(0.1f);
         GameWorld.runUntil(() => ui<TutorialGameModeGameOverUI>().gameObject.activeInHierarchy, 30);
         Engine.Frame();
-        ui<TutorialGameModeGameOverUI>().playAgain_Button();
+        press(ui<TutorialGameModeGameOverUI>().gameObject, "PlayAgainButton");
         Assert.False(ui<TutorialGameModeGameOverUI>().gameObject.activeInHierarchy);
 
         // Quit from the pause screen: the account is saved, then the main menu, the mode gone.
-        pause.pauseGame_Button();
-        pause.quitGame_Button();
+        press(pause.gameObject, "PauseButton");
+        press(pause.gameObject, "QuitButton");
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 300);
         Assert.Null(GameManager.game_mode);
         Assert.Equal(1f, Time.timeScale);
@@ -464,7 +464,7 @@ public class ModeTests : IDisposable
         // Quit from the game-over screen.
         Engine.Frame();
         Assert.Empty(Engine.errors.Skip(errors_before));
-        game_over.quit_Button();
+        press(game_over.gameObject, "QuitButton");
         GameWorld.runUntil(() => SceneManager.GetActiveScene().name == "NewMainMenu", 300);
         Assert.Null(GameManager.game_mode);
     }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // What the tests create in place of the scenes, which are not written: screen objects and their
@@ -16,6 +17,12 @@ public static class SceneObjects
         return go;
     }
 
+    // A player's tap on a screen's button: the object of that name below the screen.
+    public static void press(GameObject screen, string button)
+    {
+        GameManager.findGameObjectInChildrenAndSelf(screen, button).GetComponent<Button>().onClick.Invoke();
+    }
+
     // A serialized field (or, given a Type, a static one), set as the scene sets it.
     public static void set(object target, string field, object value)
     {
@@ -26,6 +33,51 @@ public static class SceneObjects
             if (f != null) { f.SetValue(f.IsStatic ? null : target, value); return; }
         }
         throw new MissingFieldException(type.Name, field);
+    }
+
+    // The main menu's screen root: NewMainMenuUI with its named buttons, the canvas and the screens.
+    public static GameObject mainMenu(Action<GameObject> add_screens)
+    {
+        GameObject root = child(null, "NewMainMenuUI");
+        root.SetActive(false);
+        foreach (string name in new[] { "SupportEmail", "MessageOfTheDayNumber", "LootCrateNewItemsAmountNumber" })
+            child(root, name, typeof(Text));
+        child(root, "LogoutUI");
+        child(root, "MainMenuCanvas");
+        foreach (string name in new[] { "MessageOfTheDayButton", "ShopButton", "LootCrateButton", "PlayButton", "CustomizeButton", "OptionsButton", "DemoItemsButton", "QuitButton", "StatsButton" })
+            child(root, name, typeof(Button));
+        add_screens(root);
+        root.AddComponent<NewMainMenuUI>();
+        root.SetActive(true);
+        return root;
+    }
+
+    // The crate screen under the main menu: LootCrateUI, its reveal panel and the box it spawns.
+    public static GameObject lootCrateScreen(GameObject root, out GameObject box_template)
+    {
+        GameObject screen = child(root, "LootCrateUI");
+        screen.SetActive(false);
+        GameObject content = child(screen, "LootCrateContentUI");
+        content.SetActive(false);
+        child(content, "UnlockedContentIcon", typeof(Image));
+        foreach (string name in new[] { "ItemNameText", "ItemDescriptionText", "ItemUnlockedText", "ContinueText" })
+            child(content, name, typeof(Text));
+        content.AddComponent<LootCrateContentUI>();
+        LootCrateUI ui = screen.AddComponent<LootCrateUI>();
+        ui.close_button = child(screen, "CloseButton", typeof(Button)).GetComponent<Button>();
+        ui.loot_crate_count_text = child(screen, "CrateCountText", typeof(Text)).GetComponent<Text>();
+
+        box_template = child(null, "LootBox");
+        box_template.SetActive(false);
+        box_template.AddComponent<AudioSource>();
+        LootBoxOpener opener = box_template.AddComponent<LootBoxOpener>();
+        set(opener, "animator", box_template.AddComponent<Animator>());
+        set(opener, "particle_system", box_template.AddComponent<ParticleSystem>());
+        opener.chain_1_parts = new[] { child(box_template, "Chain1", typeof(Rigidbody)) };
+        opener.chain_2_parts = new[] { child(box_template, "Chain2", typeof(Rigidbody)) };
+        opener.chain_3_parts = new[] { child(box_template, "Chain3", typeof(Rigidbody)) };
+        set(ui, "loot_box_prefab", box_template);
+        return screen;
     }
 
     // Runs the start (host/) in a process of its own on the given saved data and server; returns

@@ -87,34 +87,23 @@ public class SetupTests
     [Fact]
     public void StressTestRunsItsLoadCyclesAndItsSaveCycleOnTheServer()
     {
-        GameObject go = new GameObject("PlayerDatabase2");
-        go.AddComponent<PlayerDatabase2>();
-        try
-        {
-            int loads = stressTests("load", true), saves = stressTests("save", true);
+        // The start's stress-test object; the server counts the tests under the player's name.
+        int loads = stressTests("load", true), saves = stressTests("save", true);
 
-            PlayerDatabase2.instance.stressTestLoadStart();
-            GameWorld.runUntil(() => !stressTestInProgress());
-            Assert.Equal(loads + 39, stressTests("load", true));
-            Assert.Equal(loads + 39, stressTests("load", false));
+        PlayerDatabase2.instance.stressTestLoadStart();
+        GameWorld.runUntil(() => !stressTestInProgress());
+        Assert.Equal(loads + 39, stressTests("load", true));
+        Assert.Equal(loads + 39, stressTests("load", false));
 
-            PlayerDatabase2.instance.stressTestSaveStart();
-            GameWorld.runUntil(() => !stressTestInProgress());
-            Assert.Equal(saves + 1, stressTests("save", true));
-            Assert.Equal(saves + 1, stressTests("save", false));
-        }
-        finally
-        {
-            Object.Destroy(go);
-            Engine.Frame();
-        }
+        PlayerDatabase2.instance.stressTestSaveStart();
+        GameWorld.runUntil(() => !stressTestInProgress());
+        Assert.Equal(saves + 1, stressTests("save", true));
+        Assert.Equal(saves + 1, stressTests("save", false));
     }
 
     [Fact]
     public void StressTestAgainstADownServerRetriesAsAllowedThenReportsAndStops()
     {
-        GameObject go = new GameObject("PlayerDatabase2");
-        go.AddComponent<PlayerDatabase2>();
         int loads = stressTests("load", false);
         world.server.is_down = true;
         try
@@ -129,8 +118,6 @@ public class SetupTests
         finally
         {
             world.server.is_down = false;
-            Object.Destroy(go);
-            Engine.Frame();
         }
         Assert.Equal(loads, stressTests("load", false));
     }
@@ -155,13 +142,14 @@ public class SetupTests
             .GetField("stress_test_in_progress", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
-    // The server's stress tests of a kind (kept in its private state): all, or only the ended ones.
+    // The player's stress tests of a kind on the server (kept in its private state): all, or only the ended ones.
     private int stressTests(string kind, bool only_ended)
     {
         BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
         IDictionary tests = (IDictionary)typeof(GameServer.ServerState).GetField("stress_tests", flags).GetValue(world.server.state);
         return tests.Values.Cast<object>().Count(test =>
             (string)test.GetType().GetField("kind", flags).GetValue(test) == kind
+            && (string)test.GetType().GetField("username", flags).GetValue(test) == Account.username
             && (!only_ended || test.GetType().GetField("test_end_datetime", flags).GetValue(test) != null));
     }
 }

@@ -8,8 +8,8 @@ using SimpleJSON;
 
 
 /// <summary>
-/// Sign-out: saves progress locally, clears the stored token, then tells the server to drop the
-/// token.
+/// Sign-out: saves progress locally, stores "Guest" as the username and clears the stored token,
+/// then tells the server to drop the token.
 /// </summary>
 public static class LogoutAPI {
 	public const string API_NAME = "LogoutAPI";
@@ -42,9 +42,12 @@ public static class LogoutAPI {
 
     private static void logout_RequestFinished(HTTPRequest request, HTTPResponse response, LogoutCallbackDelegate call_back) {
         PlayerDatabaseUtils.onRequestFinished(request, response, API_NAME);
-        // Progress is saved and the token cleared before the status checks, so this happens on
-        // every outcome, including 426 and server errors.
+        // Progress is saved, the username set to "Guest" and the token cleared before the status
+        // checks, so this happens on every outcome, including 426 and server errors.
         SaveAllAccountDataAPI.saveAllAccountDataToPrefs(PlayerDatabase.getAllAccountData());
+
+        JSONNode username_json = PrefManager.createSimpleJSONNode("current_logged_in_username", "Guest");
+        PrefManager.saveObjectToPrefs("current_logged_in_username", username_json, "general_data");
 
         SimpleJSON.JSONNode node = PrefManager.createSimpleJSONNode("user_token", string.Empty);
         PrefManager.saveObjectToPrefs("user_token", node, "general_data");

@@ -164,7 +164,7 @@ public class AccountTests : IDisposable
     }
 
     // 3. Log out: confirmed on the are-you-sure window, the account is the guest again with the
-    // guest's progress, and the HUD shows it.
+    // guest's progress, the HUD shows it, and so does the next start.
     [Fact]
     public void LogoutReturnsToTheGuestsProgress()
     {
@@ -188,6 +188,8 @@ public class AccountTests : IDisposable
         Assert.Equal(guest_tokens.ToString(), hudText("DeulTokensText"));
         Assert.Equal("Log In", hudText("LogInLogOutButtonText"));
         Assert.Equal(guest_tokens + 500, (int)localCopy(username).deul_tokens);
+        // Started again on the data the logout saved, with no connection to the server: still the guest.
+        Assert.StartsWith("exit 0\nScene: NewMainMenu\nUser: Guest (guest)\nUser token: none", SceneObjects.startHost(world.data_path, "http://127.0.0.1:1/"));
     }
 
     // 4. Change username: the new name logs in, the old one no longer does.

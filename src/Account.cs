@@ -270,6 +270,7 @@ public static partial class Account
 				
 				//	propagate the returned user data, including any changes explicitly made by the server
                 user_token          = authentication_data.user_token;
+                username            = authentication_data.username;
 			}
 			
 			// This is set after both branches on purpose. Leaving it out on the error path would

@@ -25,8 +25,8 @@ public class StartTests : GameTest
         Assert.Contains("6 characters", output);
     }
 
-    // A user who logged in before: logged in again with the saved token; a token the server no
-    // longer knows falls back to a guest.
+    // A user who logged in before: logged in again with the saved token, under the name the server
+    // returns; a token the server no longer knows falls back to a guest.
     [Fact]
     public void SavedTokenLogsTheUserBackInAndAStaleOneFallsBackToGuest()
     {
@@ -48,6 +48,12 @@ public class StartTests : GameTest
 
         string output = start(server_url);
         Assert.StartsWith("exit 0\nScene: NewMainMenu\nUser: " + username + " (logged in)\nUser token: present\nTokens: 321\n", output);
+        // Renamed on another device: the next start takes the name the server returns.
+        string renamed = "Renamed" + username.Substring(7);
+        errors = null;
+        PlayerDatabase.changeUsername(username, renamed, "secret1", (e, a) => errors = e);
+        Assert.True(Engine.RunUntil(() => errors != null, 600));
+        Assert.StartsWith("exit 0\nScene: NewMainMenu\nUser: " + renamed + " (logged in)\nUser token: present\n", start(server_url));
 
         PrefManager.saveObjectToPrefs("user_token", PrefManager.createSimpleJSONNode("user_token", "no-longer-known"), "general_data");
         Assert.StartsWith("exit 0\nScene: NewMainMenu\nUser: Guest (guest)\nUser token: none", start(server_url));

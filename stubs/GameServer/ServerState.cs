@@ -1,8 +1,9 @@
 // Stand-in for the game's server: what it keeps in memory (accounts, user tokens, saved account data,
 // recorded mails, stress tests) and the answer to each path, worked out from the posted fields. Replies
 // follow the client classes: refusals of no-login calls are 400 with the errors in the body (the client
-// shows user_error_message), an unknown or missing user token is 401 (VerifyAuthenticationAPI falls back
-// to a guest on it), and the packages carry has_data false when the client's copy is current.
+// shows user_error_message; where MessageWindowUI knows a text for a refusal, it is that text), an unknown
+// or missing user token is 401 (VerifyAuthenticationAPI falls back to a guest on it), and the packages
+// carry has_data false when the client's copy is current.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -95,11 +96,11 @@ namespace GameServer
             string email = form["email"];
 
             List<KeyValuePair<string, string>> errors = new List<KeyValuePair<string, string>>();
-            requireField(errors, username, "Please enter a username.", "username");
-            requireField(errors, password, "Please enter a password.", "password");
+            requireField(errors, username, "Username is required.", "username");
+            requireField(errors, password, "Password is required.", "password");
             requireField(errors, first_name, "Please enter your first name.", "first_name");
             requireField(errors, last_name, "Please enter your last name.", "last_name");
-            requireField(errors, email, "Please enter your e-mail address.", "email");
+            requireField(errors, email, "Email is required.", "email");
             if (errors.Count > 0)
             {
                 return Reply.errorList(400, errors);
@@ -113,11 +114,11 @@ namespace GameServer
                 email = email.Trim();
                 if (!looksLikeEmail(email))
                 {
-                    errors.Add(error("\"" + email + "\" is not a valid e-mail address.", "email is not an e-mail address."));
+                    errors.Add(error("Email is not a valid email address.", "email is not an e-mail address."));
                 }
                 else if (findAccountByEmail(email) != null)
                 {
-                    errors.Add(error("The e-mail address " + email + " is already used by another account.", "email is already in use."));
+                    errors.Add(error("Email is already in use by another account.", "email is already in use."));
                 }
 
                 if (errors.Count > 0)
@@ -156,7 +157,7 @@ namespace GameServer
 
             if (string.IsNullOrWhiteSpace(username) || string.IsNullOrEmpty(password))
             {
-                return Reply.error(400, "Please enter your username and password.", "username or password is missing.");
+                return Reply.error(400, string.IsNullOrWhiteSpace(username) ? "Username is required." : "Password is required.", "username or password is missing.");
             }
 
             lock (gate)
@@ -164,7 +165,7 @@ namespace GameServer
                 UserAccount account = findAccount(username.Trim());
                 if (account == null || !passwordMatches(account, password))
                 {
-                    return Reply.error(400, "The username or password is incorrect.", "No account matches these credentials.");
+                    return Reply.error(400, "Invalid username and/or password.", "No account matches these credentials.");
                 }
 
                 string user_token = Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
@@ -184,9 +185,9 @@ namespace GameServer
             string password = form["password"];
 
             List<KeyValuePair<string, string>> errors = new List<KeyValuePair<string, string>>();
-            requireField(errors, old_username, "Please enter your current username.", "old_username");
-            requireField(errors, new_username, "Please enter the new username.", "new_username");
-            requireField(errors, password, "Please enter your password.", "password");
+            requireField(errors, old_username, "Old username is required.", "old_username");
+            requireField(errors, new_username, "New username is required.", "new_username");
+            requireField(errors, password, "Password is required.", "password");
             if (errors.Count > 0)
             {
                 return Reply.errorList(400, errors);
@@ -197,7 +198,7 @@ namespace GameServer
                 UserAccount account = findAccount(old_username.Trim());
                 if (account == null || !passwordMatches(account, password))
                 {
-                    return Reply.error(400, "The username or password is incorrect.", "No account matches these credentials.");
+                    return Reply.error(400, "Invalid old username and/or password. Be sure that you typed the old username in the same letter casing as it originally was.", "No account matches these credentials.");
                 }
 
                 if (new_username == account.username)
@@ -228,7 +229,7 @@ namespace GameServer
 
             if (string.IsNullOrWhiteSpace(username_or_email))
             {
-                return Reply.error(400, "Please enter your username or e-mail address.", "username is missing.");
+                return Reply.error(400, "Username is required.", "username is missing.");
             }
 
             lock (gate)
@@ -237,7 +238,7 @@ namespace GameServer
                 UserAccount account = findAccount(username_or_email) ?? findAccountByEmail(username_or_email);
                 if (account == null)
                 {
-                    return Reply.error(400, "No account has the username or e-mail address \"" + username_or_email + "\".", "Unknown username or e-mail address.");
+                    return Reply.error(400, "No account with username or email of " + username_or_email + ".", "Unknown username or e-mail address.");
                 }
 
                 string reset_code = Convert.ToHexString(RandomNumberGenerator.GetBytes(4));
@@ -260,7 +261,7 @@ namespace GameServer
 
             if (string.IsNullOrWhiteSpace(email))
             {
-                return Reply.error(400, "Please enter your e-mail address.", "email is missing.");
+                return Reply.error(400, "Email is required.", "email is missing.");
             }
 
             lock (gate)
@@ -269,7 +270,7 @@ namespace GameServer
                 UserAccount account = findAccountByEmail(email);
                 if (account == null)
                 {
-                    return Reply.error(400, "No account uses the e-mail address " + email + ".", "Unknown e-mail address.");
+                    return Reply.error(400, "No account with that email.", "Unknown e-mail address.");
                 }
 
                 mails.Add(new Mail("forgot_username", account.email, account.username, "Your username",
@@ -576,22 +577,22 @@ namespace GameServer
         {
             if (username.Any(char.IsWhiteSpace))
             {
-                errors.Add(error("A username cannot contain spaces.", "username contains white space."));
+                errors.Add(error("That username is not allowed.", "username contains white space."));
             }
             else if (username.Length > MAX_USERNAME_LENGTH)
             {
-                errors.Add(error("A username can have at most " + MAX_USERNAME_LENGTH + " characters.", "username is too long."));
+                errors.Add(error("Username is too long. Max of " + MAX_USERNAME_LENGTH + " characters.", "username is too long."));
             }
             else if (string.Equals(username, GUEST_USERNAME, StringComparison.OrdinalIgnoreCase))
             {
-                errors.Add(error("The username \"" + username + "\" is reserved. Please choose another.", "username is reserved."));
+                errors.Add(error("That username is not allowed.", "username is reserved."));
             }
             else
             {
                 UserAccount owner = findAccount(username);
                 if (owner != null && owner != renamed_account)
                 {
-                    errors.Add(error("The username \"" + username + "\" is already taken. Please choose another.", "username is taken."));
+                    errors.Add(error("Username is already in use by another account.", "username is taken."));
                 }
             }
         }

@@ -126,12 +126,12 @@ public class AccountTests : IDisposable
 
         register(taken, newName() + "@example.com");
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("The username \"" + taken + "\" is already taken. Please choose another.", messageText());
+        Assert.Equal("Username is already in use by another account.", messageText());
 
         messageWindow().SetActive(false);
         register(newName(), "");
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("Please enter your e-mail address.", messageText());
+        Assert.Equal("Email is required.", messageText());
         Assert.True(Account.is_guest);
     }
 
@@ -147,7 +147,7 @@ public class AccountTests : IDisposable
         type(login_tab.password_text, "wrong-password");
         login_tab.login_Button();
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("The username or password is incorrect.", messageText());
+        Assert.Equal("Invalid username and/or password.", messageText());
         Assert.True(Account.is_guest);
         Assert.Equal("Guest", (string)Account.username);
 
@@ -212,7 +212,7 @@ public class AccountTests : IDisposable
         type(login_tab.password_text, "secret1");
         login_tab.login_Button();
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("The username or password is incorrect.", messageText());
+        Assert.Equal("Invalid username and/or password.", messageText());
         loginThroughTheScreen(new_username);
         Assert.Equal(new_username, (string)Account.username);
     }
@@ -248,14 +248,14 @@ public class AccountTests : IDisposable
         type(forgot_password.username_or_email_text, "nobody-" + username);
         forgot_password.sendForgotPasswordEmail_Button();
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("No account has the username or e-mail address \"nobody-" + username + "\".", messageText());
+        Assert.Equal("No account with username or email of nobody-" + username + ".", messageText());
         messageWindow().SetActive(false);
 
         login_ui.enableForgotUsernameUI_Button();
         type(forgot_username.email_text, "nobody-" + email);
         forgot_username.sendForgottenUsernameViaEmail_Button();
         GameWorld.runUntil(() => messageWindow().activeSelf);
-        Assert.Equal("No account uses the e-mail address nobody-" + email + ".", messageText());
+        Assert.Equal("No account with that email.", messageText());
         Assert.Equal(mails + 2, world.server.mails.Count);
     }
 

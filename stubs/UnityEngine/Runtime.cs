@@ -137,15 +137,13 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum KeyCode { None, Escape, C, J, K, M, P }
 
-    // The host or a test sets the state (mouse, keys, touches); a frame turns changes into the
-    // Down and Up events of that frame.
+    // The host or a test sets the state (mouse, touches; no caller sets keys); a frame turns changes
+    // into the Down and Up events of that frame.
     public static class Input
     {
         static readonly HashSet<int> buttons = new HashSet<int>(), buttons_last_frame = new HashSet<int>(), buttons_this_frame = new HashSet<int>();
@@ -158,7 +156,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches_set[index]; }
 
         public static void SetMouseButton(int button, bool down) { if (down) buttons.Add(button); else buttons.Remove(button); }
-        public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
 
         public static bool GetMouseButton(int button) { return buttons_this_frame.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return buttons_this_frame.Contains(button) && !buttons_last_frame.Contains(button); }

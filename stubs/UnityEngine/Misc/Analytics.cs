@@ -22,12 +22,6 @@ namespace UnityEngine.Analytics
 
         private static readonly List<RecordedEvent> recorded_events = new List<RecordedEvent>();
 
-        // Events passed to CustomEvent, oldest first.
-        public static IList<RecordedEvent> recordedEvents
-        {
-            get { lock (recorded_events) return recorded_events.ToArray(); }
-        }
-
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             if (string.IsNullOrEmpty(customEventName))

@@ -18,31 +18,22 @@ public class SetupTests
     }
 
     [Fact]
-    public void StoreSetUpMapsTheFiveSkusToGooglePlayAndInitializesTheStore()
-    {
-        GameObject go = new GameObject("OpenIABSetup");
-        go.AddComponent<OpenIABSetup>();
-
-        Assert.Equal(new[] { "iap1", "iap2", "iap3", "iap4", "iap5" },
-            new[] { "5_lives_1200ft", "12_lives_2400ft", "50_lives_10000ft", "150_lives_25000ft", "500_lives_1000000ft" }
-                .Select(sku => OpenIAB.sku_map[OpenIAB_Android.STORE_GOOGLE][sku]));
-        Assert.Equal(OpenIABSetup.google_play_store_key, OpenIAB.options.storeKeys[OpenIAB_Android.STORE_GOOGLE]);
-        Assert.False(OpenIAB.options.checkInventory);
-        Object.Destroy(go);
-        Engine.Frame();
-    }
-
-    [Fact]
-    public void PushAndRecordingSetUpInitializeTheirSdksOnStart()
+    public void StorePushAndRecordingSetUpInitializeTheirSdks()
     {
         Everyplay.is_supported = true;
         GameObject go = new GameObject("SDKs");
+        go.AddComponent<OpenIABSetup>();
         go.AddComponent<OneSignalInitialization>();
         InitializeEveryPlay everyplay = go.AddComponent<InitializeEveryPlay>();
         try
         {
             Engine.Frame();
 
+            Assert.Equal(new[] { "iap1", "iap2", "iap3", "iap4", "iap5" },
+                new[] { "5_lives_1200ft", "12_lives_2400ft", "50_lives_10000ft", "150_lives_25000ft", "500_lives_1000000ft" }
+                    .Select(sku => OpenIAB.sku_map[OpenIAB_Android.STORE_GOOGLE][sku]));
+            Assert.Equal(OpenIABSetup.google_play_store_key, OpenIAB.options.storeKeys[OpenIAB_Android.STORE_GOOGLE]);
+            Assert.False(OpenIAB.options.checkInventory);
             Assert.Equal("YOUR_ONESIGNAL_APP_ID", OneSignal.app_id);
             Assert.Equal("YOUR_GOOGLE_PROJECT_NUMBER", OneSignal.google_project_number);
             Assert.NotNull(OneSignal.notification_handler);

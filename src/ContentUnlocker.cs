@@ -259,8 +259,7 @@ public static class ContentUnlocker
             return content_items_to_unlock;
         }
 
-        // Draws are made before any removal, so one batch can pick the same item more than once,
-        // and later draws see the full pool.
+        // Each draw is removed from the pool, so one batch never picks the same item twice.
         while (number_of_unlocks > 0)
         {
             if (box_unlock_content_items.Count < 1)
@@ -271,23 +270,9 @@ public static class ContentUnlocker
             ContentItem the_chosen_item = getRandomItem();
 
             content_items_to_unlock.Add(the_chosen_item);
-
+            box_unlock_content_items.Remove(the_chosen_item);
             
             number_of_unlocks--;
-        }
-
-        // Removes one pool entry per drawn item, matched by name. The break is required because
-        // removing during a foreach would make the enumerator throw.
-        foreach(ContentItem CI in content_items_to_unlock)
-        {
-            foreach (ContentItem CI2 in box_unlock_content_items)
-            {
-                if (CI2.name == CI.name)
-                {
-                    box_unlock_content_items.Remove(CI2);
-                    break;
-                }
-            }
         }
 
         return content_items_to_unlock;

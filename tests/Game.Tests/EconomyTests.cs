@@ -227,6 +227,7 @@ public class EconomyTests
         Account.loot_crates = 0;
         ExperienceManager.earnUnlockCrate();
         ExperienceManager.earnUnlockCrate();
+        ExperienceManager.earnUnlockCrate();
         GameObject screen = null, template = null;
         GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
         try
@@ -234,15 +235,15 @@ public class EconomyTests
             call(menu.GetComponent<NewMainMenuUI>(), "lootCrate_Button");
             Assert.True(screen.activeSelf);
             Assert.False(GameManager.findGameObjectInChildrenAndSelf(menu, "MainMenuCanvas").activeSelf);
-            Assert.Equal("Crates: 2", screen.GetComponent<LootCrateUI>().loot_crate_count_text.text);
+            Assert.Equal("Crates: 3", screen.GetComponent<LootCrateUI>().loot_crate_count_text.text);
 
             // One crate used; its items come from what was locked, are unlocked, saved and shown one by one.
             LootCrateContentUI content = breakOpen(screen);
             var items = content.loot_crate.content_item_uis;
-            Assert.Equal(1, (int)Account.loot_crates);
+            Assert.Equal(2, (int)Account.loot_crates);
             Assert.Equal(4, items.Count);
             Assert.All(items, item => Assert.Contains((ObscuredString)(string)item.name, unlockedOf(item.type)));
-            Assert.Equal(1, (int)saved().loot_crates);
+            Assert.Equal(2, (int)saved().loot_crates);
             foreach (var item in items)
             {
                 Assert.Equal((string)item.name, text(content.gameObject, "ItemNameText"));
@@ -252,8 +253,16 @@ public class EconomyTests
             Engine.Frame();
             Assert.Single(screen.GetComponentsInChildren<LootBoxOpener>());   // the next box, a crate being left
 
+            // Two items left to unlock: the crate holds each of them once.
+            var pool = (List<ContentItem>)staticField(typeof(ContentUnlocker), "box_unlock_content_items");
+            pool.RemoveRange(2, pool.Count - 2);
+            var left = pool.Select(i => (string)i.translated_name).OrderBy(n => n).ToList();
+            content = breakOpen(screen);
+            Assert.Equal(left, content.loot_crate.content_item_uis.Select(i => (string)i.name).OrderBy(n => n));
+            foreach (var item in left) content.continue_Button();
+            Engine.Frame();
+
             // Nothing left to unlock: the crate is still used, shows nothing, and the screen closes with no crates left.
-            ContentUnlocker.unlockRandomItems(1000);
             content = breakOpen(screen);
             Assert.Empty(content.loot_crate.content_item_uis);
             Assert.Equal(0, (int)Account.loot_crates);

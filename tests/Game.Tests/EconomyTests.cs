@@ -425,7 +425,7 @@ public class EconomyTests
     // ---- 6. Achievements ----
 
     [Fact]
-    public void EarningAnAchievementRewardsOnceShowsTheNoticeAndSaves()
+    public void EarningAchievementsRewardsOnceShowsTheirNoticesInTurnAndSaves()
     {
         GameObject notice = child(null, "AchievementUnlockUI");
         notice.SetActive(false);
@@ -450,6 +450,11 @@ public class EconomyTests
             Engine.Frame();
             Assert.Equal((string)achievement.name, text(notice, "Name"));
             Assert.Equal((string)achievement.description, text(notice, "Description"));
+
+            // One earned while the notice shows comes next, once that notice has gone.
+            var next = AchievementInventory.getUnownedAchievements().First(a => a.game_mode_types.Contains(GameMode.GameModeType.Survival));
+            AchievementInventory.acquireAchievement(next.code_name);
+            GameWorld.runUntil(() => text(notice, "Name") == (string)next.name, 600);
         }
         finally { GameManager.current_game_mode_type = mode; UnityEngine.Object.Destroy(notice); Engine.Frame(); }
     }

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Animator: stores parameters and the last state played; there is no state
-// machine, so the current state only changes when Play is called.
+// Stand-in for Unity's Animator: stores parameters and the last state played. Of the controllers'
+// state machines it keeps what the game waits for: a bool set true lets the played state go, and the
+// layer is back in its empty state "None" (as a notice slides out once "may_go_away" is set).
 using System;
 using System.Collections.Generic;
 
@@ -53,6 +54,9 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
+            if (value)
+                foreach (int layer in new List<int>(layer_states.Keys))
+                    layer_states[layer] = "None";
         }
 
         public bool GetBool(string name)

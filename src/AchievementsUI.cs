@@ -58,12 +58,17 @@ public class AchievementsUI : MonoBehaviour
     /* Achievement UI Instantiation */
     private void instantiateAchievementUIObjects()
     {
-        // Builds one tile per definition, in the dictionary's order, and only once, at Start.
+        // Builds one tile per definition, in the dictionary's order, and only once, at Start; an
+        // owned achievement's tile takes the unlocked colour, the others the locked one.
         foreach (KeyValuePair<ObscuredString, AchievementInventory.AchievementDefinition> achievement_definition_data in AchievementInventory.achievement_definitions)
         {
             AchievementInventory.AchievementDefinition achievement_definition = achievement_definition_data.Value;
             GameObject achievement_ui_object = Instantiate(achievement_ui_prefab, achievements_panel_object.transform, false) as GameObject;
             achievement_ui_object.GetComponent<AchievementUI>().fillUIWithAchievement(achievement_definition);
+            if (AchievementInventory.owned_achievements.ContainsKey(achievement_definition_data.Key))
+                unlockAchievement(achievement_ui_object.GetComponent<AchievementUI>());
+            else
+                lockAchievement(achievement_ui_object.GetComponent<AchievementUI>());
         }
     }
 

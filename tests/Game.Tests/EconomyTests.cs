@@ -460,7 +460,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void AchievementsScreenListsEveryAchievementAndShowsTheChosenOne()
+    public void AchievementsScreenListsEveryAchievementEarnedOrNotAndShowsTheChosenOne()
     {
         GameObject screen = child(null, "AchievementsUI");
         screen.SetActive(false);
@@ -470,12 +470,15 @@ public class EconomyTests
         ui.achievement_ui_prefab = template;
         ui.achievement_name_text = child(screen, "AchievementNameText", typeof(Text)).GetComponent<Text>();
         ui.achievement_description_text = child(screen, "AchievementDescriptionText", typeof(Text)).GetComponent<Text>();
+        ui.unlocked_color = Color.green;
+        ui.locked_color = Color.gray;
         screen.SetActive(true);
         try
         {
             Engine.RunFrames(2);
             AchievementUI[] tiles = ui.achievements_panel_object.GetComponentsInChildren<AchievementUI>();
             Assert.Equal(AchievementInventory.achievement_definitions.Values, tiles.Select(t => t.achievement));
+            Assert.Equal(tiles.Select(t => AchievementInventory.owned_achievements.ContainsKey(t.achievement.code_name) ? Color.green : Color.gray), tiles.Select(t => t.GetComponent<Image>().color));
             tiles[1].achievementSelect_Button();
             Assert.Same(tiles[1].gameObject, ui.selected_achievement);
             Assert.Equal((string)tiles[1].achievement.description, ui.achievement_description_text.text);

@@ -2,7 +2,8 @@
 // recorded mails, stress tests) and the answer to each path, worked out from the posted fields. Replies
 // follow the client classes: refusals of no-login calls are 400 with the errors in the body (the client
 // shows user_error_message), an unknown or missing user token is 401 (VerifyAuthenticationAPI falls back
-// to a guest on it), and the packages carry has_data false when the client's copy is current.
+// to a guest on it), and the packages carry has_data false when the client's copy is current. The play
+// sessions that saves carry are kept too: the account's owned statistics are worked out from them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,6 +39,12 @@ namespace GameServer
             /// </summary>
             public JsonObject saved_account_data;
             public double saved_unix_timestamp;
+
+            /// <summary>
+            /// The play sessions the saves have carried, by their start: a running session comes again
+            /// with each save, and its latest copy is kept.
+            /// </summary>
+            public Dictionary<double, JsonObject> play_sessions = new Dictionary<double, JsonObject>();
         }
 
         private sealed class StressTest
@@ -351,7 +358,8 @@ namespace GameServer
 
         /// <summary>
         /// all_account_data: the client's whole SaveAllAccountDataAPI.AllAccountData as JSON. Kept as
-        /// posted, stamped with the time the server received it.
+        /// posted, stamped with the time the server received it, its owned statistics worked out by the
+        /// server (deriveStatistics).
         /// </summary>
         public Reply saveAllAccountData(RequestForm form)
         {
@@ -372,10 +380,53 @@ namespace GameServer
                 }
 
                 all_account_data["username"] = account.username;
+                deriveStatistics(account, all_account_data);
                 account.saved_account_data = all_account_data;
                 account.saved_unix_timestamp = now();
 
                 return Reply.ok(new JsonObject(), false);
+            }
+        }
+
+        /// <summary>
+        /// The values of the statistics the game data defines, from every play session the account's
+        /// saves have carried, in place of the owned statistics the client sent (it computes none).
+        /// Duels Won: the Survival duels won, a run's rounds but the last less those lost and
+        /// continued; Longest Run: the most in one run; Average Reaction Time: the mean of the timed
+        /// reactions; Last Played: the latest end of a session.
+        /// </summary>
+        private void deriveStatistics(UserAccount account, JsonObject all_account_data)
+        {
+            foreach (JsonObject session in (all_account_data["play_session_stats"] as JsonArray ?? new JsonArray()).Append(all_account_data["play_session_stat"]).OfType<JsonObject>())
+            {
+                account.play_sessions[(double)session["start_datetime"]["unix_timestamp"]] = session.DeepClone().AsObject();
+            }
+
+            List<JsonNode> runs = account.play_sessions.Values.SelectMany(session => session["survival_game_mode_runs"].AsArray()).ToList();
+            List<int> duels_won = runs.Select(run => Math.Max(0, run["survival_game_mode_rounds"].AsArray().Count - 1 - (int)run["continues_used"])).ToList();
+            List<double> reaction_times = runs.SelectMany(run => run["survival_game_mode_rounds"].AsArray()).SelectMany(round => round["reaction_times"].AsArray())
+                .Select(reaction_time => (double)reaction_time).Where(reaction_time => reaction_time > 0).ToList();
+            Dictionary<string, JsonNode> values = new Dictionary<string, JsonNode>
+            {
+                ["Duels Won"] = duels_won.Sum(),
+                ["Longest Run"] = duels_won.DefaultIfEmpty().Max(),
+                ["Average Reaction Time"] = reaction_times.Count > 0 ? (JsonNode)reaction_times.Average() : null,
+                ["Last Played"] = account.play_sessions.Count > 0 ? new JsonObject { ["unix_timestamp"] = account.play_sessions.Values.Max(session => (double)session["end_datetime"]["unix_timestamp"]) } : null
+            };
+
+            // By StatisticInventory.StatisticType: 100 Datetime, 200 Float, 300 Integer, 400 String.
+            string[] lists = { "owned_datetime_statistics", "owned_float_statistics", "owned_integer_statistics", "owned_string_statistics" };
+            foreach (string list in lists)
+            {
+                all_account_data[list] = new JsonArray();
+            }
+            foreach (JsonNode definition in game_data.getGameDataPackage()["statistic_definitions"].AsArray())
+            {
+                JsonNode value;
+                if (values.TryGetValue((string)definition["name"], out value) && value != null)
+                {
+                    all_account_data[lists[(int)definition["type"] / 100 - 1]].AsArray().Add(new JsonObject { ["name"] = (string)definition["name"], ["value"] = value });
+                }
             }
         }
 

@@ -392,7 +392,7 @@ public class AccountTests : IDisposable
         registration.submit_Button();
     }
 
-    void loginThroughTheScreen(string username)
+    internal void loginThroughTheScreen(string username)
     {
         openLoginScreen();
         type(login_tab.username_text, username);
@@ -401,7 +401,7 @@ public class AccountTests : IDisposable
         GameWorld.runUntil(() => !Account.is_guest && !loginScreenIsOpen());
     }
 
-    static string createAccount()
+    internal static string createAccount()
     {
         string username = newName();
         PlayerDatabaseUtils.ObscuredResponseError[] errors = null;
@@ -430,7 +430,7 @@ public class AccountTests : IDisposable
         save();
     }
 
-    static void save()
+    internal static void save()
     {
         PlayerDatabaseUtils.ObscuredResponseError[] errors = null;
         PlayerDatabase.saveAllAccountData((e, a) => errors = e);
@@ -438,7 +438,7 @@ public class AccountTests : IDisposable
         Assert.Empty(errors);
     }
 
-    void load()
+    internal void load()
     {
         overlay.StartCoroutine(Account.loadAllAccountData.callAsync());
         GameWorld.runUntil(() => Account.loading_is_complete);
@@ -460,7 +460,7 @@ public class AccountTests : IDisposable
     }
 
     // A device that never held this account's progress.
-    static void dropLocalCopy(string username)
+    internal static void dropLocalCopy(string username)
     {
         SaveAllAccountDataAPI.AccountData copies = localCopies();
         copies.accounts.RemoveAll(account => account != null && account.username == username);

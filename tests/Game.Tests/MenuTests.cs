@@ -429,12 +429,20 @@ public class MenuTests
         return panel.GetComponentsInChildren<T>().Select(r => field(r).text).ToArray();
     }
 
-    // 6. The statistics screen shows one row per recorded statistic.
+    // 6. The statistics screen shows what the server worked out from the play sessions: a Survival
+    // run recorded in a new start's session, saved as an account's, fetched on a device without its copy.
     [Fact]
     public void StatisticsScreenShowsTheRecordedStatistics()
     {
-        StatisticInventory.owned_integer_statistics["Duels Won"] = new StatisticInventory.OwnedIntegerStatistic("Duels Won", 12);
-        StatisticInventory.owned_float_statistics["Average Reaction Time"] = new StatisticInventory.OwnedFloatStatistic("Average Reaction Time", 0.5f);
+        StatisticRecorder.initializePlaySession();
+        SurvivalTests.prepare();
+        NewSurvivalGameMode survival = SurvivalTests.startRun();
+        SurvivalTests.shootEnemy(survival);
+        SurvivalTests.tapToContinue();
+        SurvivalTests.untilNextDuel(survival, 2);
+        SurvivalTests.endRun();
+        float reaction_time = StatisticRecorder.play_session_stat.survival_game_mode_runs.Single().survival_game_mode_rounds[0].reaction_times.Single();
+        AccountTests account = new AccountTests(world);
         GameObject screen = new GameObject("StatisticsUI");
         screen.SetActive(false);
         StatisticsUI statistics = screen.AddComponent<StatisticsUI>();
@@ -443,18 +451,21 @@ public class MenuTests
         statistics.statistic_ui_prefab = prefab;
         try
         {
+            string username = AccountTests.createAccount();
+            account.loginThroughTheScreen(username);
+            AccountTests.save();
+            AccountTests.dropLocalCopy(username);
+            account.load();
             screen.SetActive(true);
-            string[] names = rows<StatisticUI>(statistics.statistics_panel_object, r => r.statistic_name_text);
-            string[] values = rows<StatisticUI>(statistics.statistics_panel_object, r => r.statistic_value_text);
-            Assert.Equal(new[] { "12", "0.5" }, new[] { values[Array.IndexOf(names, "Duels Won")], values[Array.IndexOf(names, "Average Reaction Time")] });
+            Assert.Equal(new[] { "Duels Won", "Longest Run", "Average Reaction Time", "Last Played" }, rows<StatisticUI>(statistics.statistics_panel_object, r => r.statistic_name_text));
+            Assert.Equal(new[] { "1", "1", reaction_time.ToString(), StatisticRecorder.play_session_stat.end_datetime.ToString() }, rows<StatisticUI>(statistics.statistics_panel_object, r => r.statistic_value_text));
             screen.SetActive(false);
             Engine.Frame();
             Assert.Equal(0, statistics.statistics_panel_object.transform.childCount);
         }
         finally
         {
-            StatisticInventory.owned_integer_statistics.Remove("Duels Won");
-            StatisticInventory.owned_float_statistics.Remove("Average Reaction Time");
+            account.Dispose();
             UnityEngine.Object.Destroy(screen);
             UnityEngine.Object.Destroy(prefab);
             Engine.Frame();

@@ -182,6 +182,7 @@ public class EconomyTests
         Account.loot_crates = 0;
         ExperienceManager.earnUnlockCrate();
         ExperienceManager.earnUnlockCrate();
+        ExperienceManager.earnUnlockCrate();
         GameObject screen = null, template = null;
         GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
         try
@@ -189,15 +190,15 @@ public class EconomyTests
             call(menu.GetComponent<NewMainMenuUI>(), "lootCrate_Button");
             Assert.True(screen.activeSelf);
             Assert.False(GameManager.findGameObjectInChildrenAndSelf(menu, "MainMenuCanvas").activeSelf);
-            Assert.Equal("Crates: 2", screen.GetComponent<LootCrateUI>().loot_crate_count_text.text);
+            Assert.Equal("Crates: 3", screen.GetComponent<LootCrateUI>().loot_crate_count_text.text);
 
             // One crate used; its items come from what was locked, are unlocked, saved and shown one by one.
             LootCrateContentUI content = breakOpen(screen);
             var items = content.loot_crate.content_item_uis;
-            Assert.Equal(1, (int)Account.loot_crates);
+            Assert.Equal(2, (int)Account.loot_crates);
             Assert.Equal(4, items.Count);
             Assert.All(items, item => Assert.Contains((ObscuredString)(string)item.name, unlockedOf(item.type)));
-            Assert.Equal(1, (int)saved().loot_crates);
+            Assert.Equal(2, (int)saved().loot_crates);
             foreach (var item in items)
             {
                 Assert.Equal((string)item.name, text(content.gameObject, "ItemNameText"));
@@ -207,8 +208,16 @@ public class EconomyTests
             Engine.Frame();
             Assert.Single(screen.GetComponentsInChildren<LootBoxOpener>());   // the next box, a crate being left
 
+            // Two items left to unlock: the crate holds each of them once.
+            var pool = (List<ContentItem>)staticField(typeof(ContentUnlocker), "box_unlock_content_items");
+            pool.RemoveRange(2, pool.Count - 2);
+            var left = pool.Select(i => (string)i.translated_name).OrderBy(n => n).ToList();
+            content = breakOpen(screen);
+            Assert.Equal(left, content.loot_crate.content_item_uis.Select(i => (string)i.name).OrderBy(n => n));
+            foreach (var item in left) content.continue_Button();
+            Engine.Frame();
+
             // Nothing left to unlock: the crate is still used, shows nothing, and the screen closes with no crates left.
-            ContentUnlocker.unlockRandomItems(1000);
             content = breakOpen(screen);
             Assert.Empty(content.loot_crate.content_item_uis);
             Assert.Equal(0, (int)Account.loot_crates);
@@ -361,7 +370,7 @@ public class EconomyTests
     // ---- 6. Achievements ----
 
     [Fact]
-    public void EarningAnAchievementRewardsOnceShowsTheNoticeAndSaves()
+    public void EarningAchievementsRewardsOnceShowsTheirNoticesInTurnAndSaves()
     {
         GameObject notice = child(null, "AchievementUnlockUI");
         notice.SetActive(false);
@@ -386,12 +395,17 @@ public class EconomyTests
             Engine.Frame();
             Assert.Equal((string)achievement.name, text(notice, "Name"));
             Assert.Equal((string)achievement.description, text(notice, "Description"));
+
+            // One earned while the notice shows comes next, once that notice has gone.
+            var next = AchievementInventory.getUnownedAchievements().First(a => a.game_mode_types.Contains(GameMode.GameModeType.Survival));
+            AchievementInventory.acquireAchievement(next.code_name);
+            GameWorld.runUntil(() => text(notice, "Name") == (string)next.name, 600);
         }
         finally { GameManager.current_game_mode_type = mode; UnityEngine.Object.Destroy(notice); Engine.Frame(); }
     }
 
     [Fact]
-    public void AchievementsScreenListsEveryAchievementAndShowsTheChosenOne()
+    public void AchievementsScreenListsEveryAchievementEarnedOrNotAndShowsTheChosenOne()
     {
         GameObject screen = child(null, "AchievementsUI");
         screen.SetActive(false);
@@ -401,12 +415,15 @@ public class EconomyTests
         ui.achievement_ui_prefab = template;
         ui.achievement_name_text = child(screen, "AchievementNameText", typeof(Text)).GetComponent<Text>();
         ui.achievement_description_text = child(screen, "AchievementDescriptionText", typeof(Text)).GetComponent<Text>();
+        ui.unlocked_color = Color.green;
+        ui.locked_color = Color.gray;
         screen.SetActive(true);
         try
         {
             Engine.RunFrames(2);
             AchievementUI[] tiles = ui.achievements_panel_object.GetComponentsInChildren<AchievementUI>();
             Assert.Equal(AchievementInventory.achievement_definitions.Values, tiles.Select(t => t.achievement));
+            Assert.Equal(tiles.Select(t => AchievementInventory.owned_achievements.ContainsKey(t.achievement.code_name) ? Color.green : Color.gray), tiles.Select(t => t.GetComponent<Image>().color));
             tiles[1].achievementSelect_Button();
             Assert.Same(tiles[1].gameObject, ui.selected_achievement);
             Assert.Equal((string)tiles[1].achievement.description, ui.achievement_description_text.text);

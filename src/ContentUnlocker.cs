@@ -311,7 +311,7 @@ public static class ContentUnlocker
 
     /// <summary>
     /// Same weighted pick as getRandomItem, limited to one type. It returns null when no locked
-    /// item of that type remains. It does not remove the pick from the pool.
+    /// item of that type remains. The pick leaves the pool, so a crate cannot draw it again.
     /// </summary>
     private static ContentItem getRandomItemByType(ContentItem.InventoryEnumType the_inventory_enum_type)
     {
@@ -330,6 +330,7 @@ public static class ContentUnlocker
 
             if (total_item_weight <= index)
             {
+                box_unlock_content_items.Remove(CI);
                 return CI;
             }
         }

@@ -266,6 +266,41 @@ public class EconomyTests
         finally { UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); Engine.Frame(); }
     }
 
+    [Fact]
+    public void ALevelsRandomRewardDoesNotComeOutOfACrateAgain()
+    {
+        int level = ExperienceManager.player_level, toward = ExperienceManager.current_experience_toward_leveling;
+        int total = ExperienceManager.total_account_experience, points = ExperienceManager.current_loot_crate_points;
+        LevelUpNotificationUI notice = UnityEngine.Object.FindObjectOfType<LevelUpNotificationUI>();
+        GameObject screen = null, template = null;
+        GameObject menu = mainMenu(root => screen = lootCrateScreen(root, out template));
+        try
+        {
+            // A new player at level 1; level 2 rewards a random scene. The pool holds one locked scene and three other items.
+            ExperienceManager.initialize(1, 0, 0, 0, 0);
+            ContentUnlocker.buildContentUnlocker();
+            Account.loot_crates = 0;
+            var pool = (List<ContentItem>)staticField(typeof(ContentUnlocker), "box_unlock_content_items");
+            ContentItem scene = pool.First(i => i.inventory_enum_type == ContentItem.InventoryEnumType.Scene);
+            var others = pool.Where(i => i.inventory_enum_type != ContentItem.InventoryEnumType.Scene).Take(3).ToList();
+            pool.RemoveAll(i => i != scene && !others.Contains(i));
+
+            ExperienceManager.experienceEarned(new Experience.Earning(ExperienceManager.total_experience_to_level + 1, DateTime.UtcNow));
+            Assert.Contains(scene.name, SceneInventory.unlocked_scenes.Keys);
+
+            // The level's crate, opened from the notice, draws only the other three.
+            notice.screen_button.onClick.Invoke();
+            LootCrateContentUI content = breakOpen(screen);
+            Assert.Equal(others.Select(i => (string)i.translated_name).OrderBy(n => n), content.loot_crate.content_item_uis.Select(i => (string)i.name).OrderBy(n => n));
+        }
+        finally
+        {
+            ExperienceManager.initialize(level, toward, total, 0, points);
+            ContentUnlocker.buildContentUnlocker();
+            UnityEngine.Object.Destroy(menu); UnityEngine.Object.Destroy(template); Engine.Frame();
+        }
+    }
+
     // ---- 7. Experience and levels ----
 
     [Fact]

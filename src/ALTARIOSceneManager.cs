@@ -132,6 +132,10 @@ public static class ALTARIOSceneManager
             is_loading_level = true;
             cleanUp();
 
+            current_scene_load = new SceneLoad();
+            current_scene_load.start_datetime = DateTime.UtcNow;
+            current_scene_load.start_scene_name = SceneManager.GetActiveScene().name;
+
             AsyncOperation load_scene_async2 = SceneManager.LoadSceneAsync(scene_name);
             // The scene is held before activation. LoadingScreen receives the operation and
             // decides when the scene shows.
@@ -181,8 +185,8 @@ public static class ALTARIOSceneManager
 
     static void onSceneLoad(Scene a, LoadSceneMode b)
     {
-        // Fills in the record that the last LoadScene or loadRandomScene call created. After
-        // LoadSceneAsync, it still holds the previous load's start values.
+        // Fills in the record that the last LoadScene, LoadSceneAsync or loadRandomScene call
+        // created.
         current_scene_load.end_datetime = DateTime.UtcNow;
         current_scene_load.end_scene_name = SceneManager.GetActiveScene().name;
 

@@ -91,9 +91,9 @@ public class AchievementUnlockUI : MonoBehaviour
             panel_timer -= Time.unscaledDeltaTime;
         }
 
-        // Once the animator is back in its "None" state the slot is free and the next queued
-        // achievement can show.
-        if (achievement_panel_child_animator.GetCurrentAnimatorStateInfo(0).IsName("None"))
+        // Once the timer has run out and the animator is back in its "None" state the slot is free
+        // and the next queued achievement can show.
+        if (panel_timer <= 0.0f && achievement_panel_child_animator.GetCurrentAnimatorStateInfo(0).IsName("None"))
         {
             is_currently_displaying_panel = false;
         }

@@ -96,6 +96,7 @@ public class AudioManager : MonoBehaviour
                 if (!stopped_previous_music_track)
                 {
                     stopMusic();
+                    current_music_track_source.clip = current_music_track;
                     stopped_previous_music_track = true;
                     playMusic();
                 }
@@ -155,9 +156,10 @@ public class AudioManager : MonoBehaviour
             foreach (AudioSource tested_source in game_object.GetComponentsInChildren<AudioSource>())
             {
                 // A match also requires the source's parent to be active; a source on a root
-                // object has no parent and would throw here.
+                // object has no parent and counts as a match.
                 if (tested_source.clip == clip &&
-                    tested_source.gameObject.transform.parent.gameObject.activeSelf)
+                    (tested_source.gameObject.transform.parent == null ||
+                     tested_source.gameObject.transform.parent.gameObject.activeSelf))
                 {
                     // Keeps the last matching source found, not the first.
                     sound_is_already_playing_source = tested_source;
@@ -221,7 +223,8 @@ public class AudioManager : MonoBehaviour
             foreach (AudioSource tested_source in game_object.GetComponentsInChildren<AudioSource>())
             {
                 if (tested_source.clip == clip &&
-                    tested_source.gameObject.transform.parent.gameObject.activeSelf)
+                    (tested_source.gameObject.transform.parent == null ||
+                     tested_source.gameObject.transform.parent.gameObject.activeSelf))
                 {
                     sound_is_already_playing_source = tested_source;
                 }
@@ -294,8 +297,7 @@ public class AudioManager : MonoBehaviour
         if (new_music_track != null)
         {
             current_music_track = new_music_track;
-            // Assigning the clip here changes what the source holds before the fade-out ends.
-            current_music_track_source.clip = current_music_track;
+            stopped_previous_music_track = false;
             changing_music = true;
         }
         else

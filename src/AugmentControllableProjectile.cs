@@ -25,13 +25,14 @@ public class AugmentControllableProjectile : AugmentObject
         if (GameMode.player_scripts[0] != null)
         {
             Weapon weapon = (GameMode.player_scripts[0] as Player_SurvivalGameMode).handheld_item_script as Weapon;
-            weapon_force = weapon.force;
+            if (weapon != null) weapon_force = weapon.force;
         }
     }
     public override void FixedUpdate()
     {
         base.FixedUpdate();
-        if (MobileInput.getTouch(0))
+        if (MobileInput.getTouch(0) && GameMode.player_scripts[0] != null
+            && ((GameMode.player_scripts[0] as Player_SurvivalGameMode).handheld_item_script as Weapon) != null)
         {
             foreach(GameObject projectile in ((GameMode.player_scripts[0] as Player_SurvivalGameMode).handheld_item_script as Weapon).active_projectiles)
             {
@@ -44,8 +45,8 @@ public class AugmentControllableProjectile : AugmentObject
                 ObscuredFloat dy = Mathf.Sin(angle);
                 // A larger projectile_speed_limit shrinks the steering term; the Range attribute
                 // keeps it at 1 or more, so the division is never by zero.
-                rb.velocity = new Vector2(rb.position.x + dx * weapon_force / projectile_speed_limit,
-                         rb.position.y + dy * weapon_force / projectile_speed_limit);
+                rb.velocity = new Vector2(dx * weapon_force / projectile_speed_limit,
+                         dy * weapon_force / projectile_speed_limit);
             }
         }
     }

@@ -246,6 +246,7 @@ public static class AugmentInventory
     public static void acquireAugmentStack( ObscuredString name, ObscuredInt stack_amount )
     {
         OwnedAugmentStack oas = new OwnedAugmentStack( name );
+        oas.stack_amount = stack_amount;
         unequipped_owned_augment_stacks.Add( oas );
     }
 
@@ -297,7 +298,7 @@ public static class AugmentInventory
 
     public static List< AugmentDefinition > getLockedAugmentDefinitions()
     {
-        return augment_definitions.Where( key_value_pair => unlocked_augment_types.ContainsKey( key_value_pair.Key ) == false 
+        return augment_definitions.Where( key_value_pair => unlocked_augment_types.ContainsKey( key_value_pair.Value.augment_type_definition.name ) == false 
             ).Select( key_value_pair => key_value_pair.Value ).ToList();
     }
 

@@ -243,6 +243,7 @@ public class AugmentSelectorUI : SelectorUI {
 	public static void saveAllAccountDataCallback(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions) {
 		if (errors.Length != 0) {
 			ObscuredString concatenated_errors = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+			GameManager.augment_selection_ui_script.ui_manager.enableErrorMessageUIElement(concatenated_errors);
 		} else {
 			ObscuredString concatenated_actions = PlayerDatabaseUtils.getConcatenatedActions(actions);
 		}

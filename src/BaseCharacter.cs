@@ -773,9 +773,9 @@ public class BaseCharacter : MonoBehaviour, MultipartCollider2DInterface
 				var limits = joint.limits;
 
 				// After the flip the joint angles are measured the opposite way, so each limit is
-				// negated. A range of 10..90 becomes -10..-90.
-				limits.min = -joint.limits.min;
-				limits.max = -joint.limits.max;
+				// negated and the two swap places. A range of 10..90 becomes -90..-10.
+				limits.min = -joint.limits.max;
+				limits.max = -joint.limits.min;
 
 				joint.limits = limits;
 

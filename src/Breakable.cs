@@ -170,9 +170,9 @@ public class Breakable : MonoBehaviour
 
                 breakable_damage_stat.was_breakable_broken = true;
 
-                // Broken-prop statistics go out only when new_game_mode is null, while stage
-                // changes use a null check on game_mode.
-                if (GameManager.new_game_mode == null)
+                // Broken-prop statistics go out only when new_game_mode is null and game_mode is
+                // set, while stage changes use a null check on game_mode.
+                if (GameManager.new_game_mode == null && GameManager.game_mode != null)
                 {
                     GameManager.game_mode.playerShotBreakable(breakable_damage_stat);
                 }

@@ -111,8 +111,8 @@ public class BreakableHealthState : SpriteFlasher
     // Launch the Gibs and spawn particle effects
     public void becomeBroken()
     {
-        // With no gibs, launchGibs is skipped, which also skips launching any nested breakables.
-        if(gib_scripts.Count > 0)
+        // With no gibs and no nested breakables, launchGibs is skipped.
+        if(gib_scripts.Count > 0 || breakable_scripts.Count > 0)
         {
             launchGibs();
         }

@@ -262,8 +262,13 @@ public class Bullet : Projectile, RecyclableInterface {
 			}
 			else
 			{
-				// Assumes the character carries a Character_ShootingType.
-				character_that_got_shot.GetComponent<Character_ShootingType>().die(BaseCharacter.CauseOfDeath.KilledByExplosion);
+				// Uses the Character_ShootingType death when the character carries one.
+				if(character_that_got_shot.GetComponent<Character_ShootingType>()){
+					character_that_got_shot.GetComponent<Character_ShootingType>().die(BaseCharacter.CauseOfDeath.KilledByExplosion);
+				}
+				else{
+					character_that_got_shot.die(BaseCharacter.CauseOfDeath.KilledByExplosion);
+				}
 			}
 		}
 	}

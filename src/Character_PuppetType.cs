@@ -134,7 +134,7 @@ public class Character_PuppetType : New_BaseCharacter
                 {
                     // A head hit costs 10 health and any other part costs 5. Tokens drop only for
                     // non-head hits from a Player_PuppetType.
-                    if (collsion.gameObject.name == "Head")
+                    if (this_collision_part.name == "Head")
                     {
                         removeHealth(CauseOfHealthModificationType.Limb, collsion.transform.GetComponentInParent<Character_PuppetType>().character_info, 10);
                     }

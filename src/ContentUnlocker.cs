@@ -115,11 +115,14 @@ public static class ContentUnlocker
             crates.Add(unlockRandomItem());
             crates.Add(unlockRandomItem());
             crates.Add(unlockRandomItem());
+            crates.RemoveAll(CI => CI == null);
+            unlockItems(crates);
 
             content_items_for_ui = crates;
             
         }
         List<ContentItem> augments = getAugmentPack();
+        acquireAugments(augments);
         loot_box_ui_script.setAugmentItemsAcquired(augments);
         loot_box_ui_script.showLootBox();
         // The save prompt is hidden before saving so it does not cover the crate UI. The same
@@ -132,6 +135,7 @@ public static class ContentUnlocker
     public static void augmentOnlyCrate()
     {
         List<ContentItem> augments = getAugmentPack();
+        acquireAugments(augments);
         loot_box_ui_script.setAugmentItemsAcquired(augments);
         loot_box_ui_script.showLootBox();
         PlayerDatabaseUtils.should_show_save_ui = false;

@@ -186,7 +186,7 @@ public class CustomizeUI : MonoBehaviour
         // The preview always starts from the account's saved character, weapon and fashion item.
         setCharacterDisplayToAccount();
 
-        deactivateResetAndSaveAndCloseButtons();
+        setUIToDefaultLayout();
     }
 
     private void closeUI()
@@ -742,6 +742,7 @@ public class CustomizeUI : MonoBehaviour
                 if (BulletTrailInventory.current_owned_bullet_trail == null) // We could switch this to "None", if BulletTrail has a "None" option.
                 {
                     setDescriptionFieldsForBulletTrail(bullet_trail_name: string.Empty, bullet_trail_description: string.Empty);
+                    currently_selected_content_item = new ContentItem(the_name: "None", the_description: string.Empty, the_inventory_enum_type: ContentItem.InventoryEnumType.BulletTrail);
                 }
                 else
                 {
@@ -752,13 +753,14 @@ public class CustomizeUI : MonoBehaviour
                 }
                 break;
             case ContentItem.InventoryEnumType.Character:
-                the_content_item = getContentItemForIconObject(current_owned_item_name: CharacterInventory.current_owned_character.name, item_definitions: CharacterInventory.character_definitions_as_content_items);
+                the_content_item = currently_selected_content_item = CharacterInventory.character_definitions_as_content_items[CharacterInventory.current_owned_character.name];
                 setDescriptionFieldsForCharacter(character_name: the_content_item.translated_name, character_description: the_content_item.translated_description);
                 break;
             case ContentItem.InventoryEnumType.FashionItem:
                 if (FashionItemInventory.current_owned_fashion_item == null)
                 {
                     setDescriptionFieldsForFashionItem(fashion_item_name: string.Empty, fashion_item_description: string.Empty);
+                    currently_selected_content_item = new ContentItem(the_name: "None", the_description: string.Empty, the_inventory_enum_type: ContentItem.InventoryEnumType.FashionItem);
                     instantiateCharacter(CharacterInventory.current_owned_character_prefab);
                     character_object.GetComponent<New_Player_ShootingType>().instantiateHandheldItem(WeaponInventory.current_owned_weapon_prefab, true);
                     character_object.GetComponent<New_Player_ShootingType>().changeFashionItem("None");
@@ -766,12 +768,12 @@ public class CustomizeUI : MonoBehaviour
                 }
                 else
                 {
-                    the_content_item = getContentItemForIconObject(current_owned_item_name: FashionItemInventory.current_owned_fashion_item.name, item_definitions: FashionItemInventory.fashion_item_definitions_as_content_items);
+                    the_content_item = currently_selected_content_item = FashionItemInventory.fashion_item_definitions_as_content_items[FashionItemInventory.current_owned_fashion_item.name];
                     setDescriptionFieldsForFashionItem(fashion_item_name: the_content_item.translated_name, fashion_item_description: the_content_item.translated_description);
                 }
                 break;
             case ContentItem.InventoryEnumType.Weapon:
-                the_content_item = getContentItemForIconObject(current_owned_item_name: WeaponInventory.current_owned_weapon.name, item_definitions: WeaponInventory.weapon_definitions_as_content_items);
+                the_content_item = currently_selected_content_item = WeaponInventory.weapon_definitions_as_content_items[WeaponInventory.current_owned_weapon.name];
                 setDescriptionFieldsForWeapon(weapon_name: the_content_item.translated_name, weapon_description: the_content_item.translated_description, ammo_name: Localizer.getLocalizedString("WeaponAmmoNameText", ((WeaponInventory.WeaponDefinition)the_content_item).name, ((WeaponInventory.WeaponDefinition)the_content_item).ammo_name), ammo_description: Localizer.getLocalizedString("WeaponAmmoDescriptionText", ((WeaponInventory.WeaponDefinition)the_content_item).name, ((WeaponInventory.WeaponDefinition)the_content_item).ammo_description));
                 ObscuredString the_weapon_clean_name = ((WeaponInventory.WeaponDefinition)the_content_item).clean_name;
                 the_weapon_prefab = Resources.Load(the_weapon_clean_name) as GameObject;

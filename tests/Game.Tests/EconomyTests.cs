@@ -667,6 +667,13 @@ public class EconomyTests
             Assert.Equal((string)other.name, (string)CharacterInventory.current_owned_character.name);
             Assert.Equal((string)other.name, (string)saved().current_character_name);
             Assert.Equal((string)other.name, text(screen, "DescriptionTextField2"));   // back to the loadout summary
+
+            // A weapon picked, then another panel opened: Reset shows the account's weapon again.
+            press(screen, "WeaponButton");
+            GameManager.findGameObjectInChildrenAndSelf(screen, "WeaponSelectionDisplay").GetComponentInChildren<IconSelectionObjectUI>().GetComponent<Button>().onClick.Invoke();
+            press(screen, "CharacterButton");
+            press(screen, "ResetButton");
+            Assert.Equal((string)WeaponInventory.weapon_definitions[WeaponInventory.current_owned_weapon.name].translated_name, text(screen, "DescriptionTextField2"));
         }
         finally
         {

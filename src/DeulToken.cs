@@ -60,6 +60,8 @@ public class DeulToken : MonoBehaviour
     #region Variables - Private
     // Used for Various calculations.
     ObscuredVector2 jump_force_on_projectile_collision;
+    // Set once the token has paid out, so later calls before removal do nothing.
+    bool is_collected;
     #endregion
 
 
@@ -112,9 +114,8 @@ public class DeulToken : MonoBehaviour
                 if (weapon_script != null) {
                     List<GameObject> projectiles = weapon_script.active_projectiles;
 
-                    // The loop keeps going after destroy(), so two projectiles in range on the
-                    // same step pay out twice before the object is removed at the end of the
-                    // frame.
+                    // The loop keeps going after destroy(), but destroy() pays out only once
+                    // before the object is removed at the end of the frame.
                     for (int x = 0; x < projectiles.Count; x++) {
                         if (projectiles[x] != null && Vector2.Distance(transform.position, projectiles[x].transform.position) < 0.75f) {
                             destroy();
@@ -180,6 +181,10 @@ public class DeulToken : MonoBehaviour
     /// </summary>
     void destroy()
     {
+        if (is_collected) {
+            return;
+        }
+        is_collected = true;
 
         if (GameManager.new_game_mode == null) {
             GameManager.game_mode.playerCollectedDeulToken(token_value, earning_method, DateTime.UtcNow);

@@ -533,7 +533,7 @@ public class GameManager : MonoBehaviour
     static public GameObject getOldestParent(GameObject game_object)
     {
         Transform current_parent = game_object.transform.parent;
-        Transform old_parent = null;
+        Transform old_parent = game_object.transform;
 
         while (current_parent)
         {
@@ -541,8 +541,8 @@ public class GameManager : MonoBehaviour
             current_parent = current_parent.transform.parent;
         }
 
-        // When there is no parent, old_parent stays null and current_parent is null too, so the
-        // following gameObject access is on a null Transform.
+        // When there is no parent, old_parent stays the object's own Transform, so the object
+        // itself is returned.
         if (old_parent)
         {
             current_parent = old_parent;

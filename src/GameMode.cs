@@ -230,10 +230,11 @@ public class GameMode : IInterstitialAdListener {
 				Account.levels_till_next_interstitial -= 1;
 			} else {
 
-				Appodeal.show(Appodeal.INTERSTITIAL);
-				// Blocks the back button while the ad is up. onInterstitialClosed turns it back
-				// on, and gameModeUpdate then unpauses once.
-				device_back_button_allowed = false;
+				if(Appodeal.show(Appodeal.INTERSTITIAL)) {
+					// Blocks the back button while the ad is up. onInterstitialClosed turns it back
+					// on, and gameModeUpdate then unpauses once.
+					device_back_button_allowed = false;
+				}
 
 				Account.levels_till_next_interstitial = Account.levels_till_next_interstitial_original_value;
 			}

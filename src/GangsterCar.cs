@@ -13,6 +13,7 @@ public class GangsterCar : MonoBehaviour {
     [SerializeField]
     ObscuredFloat timer;
     ObscuredFloat time;
+    bool volley_fired;
     [SerializeField]
     GameObject projectile;
     AudioSource audio_source;
@@ -42,6 +43,7 @@ public class GangsterCar : MonoBehaviour {
         }
         else {
             time = timer;
+            volley_fired = false;
             audio_source.PlayOneShot(audio_clip);
         }
     }
@@ -53,7 +55,8 @@ public class GangsterCar : MonoBehaviour {
     private void OnTriggerStay2D(Collider2D collision) {
         // Only the frame where time has just reached zero can fire, because the same frame that
         // fires resets time to timer in Update.
-        if (time <= 0 && collision.GetComponentInParent<AI_SurvivalGameMode>() != null && collision.gameObject.layer == LayerMask.NameToLayer("Character")) {
+        if (time <= 0 && !volley_fired && collision.GetComponentInParent<AI_SurvivalGameMode>() != null && collision.gameObject.layer == LayerMask.NameToLayer("Character")) {
+            volley_fired = true;
             foreach (Rigidbody2D bone in collision.GetComponentInParent<BaseCharacter>().bones) {
                 // Each bone rolls separately, so hit_chance 0.25 on 12 bones gives about 3
                 // projectiles per volley.

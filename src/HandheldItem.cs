@@ -607,7 +607,7 @@ public class HandheldItem : MonoBehaviour {
             if (additional_launch_point_game_object != null) {
                 the_particle_effect = Instantiate(particle_effect_prefabs[i],
                                                   additional_launch_position,
-                                                  additional_launch_point_game_object.transform.localRotation);
+                                                  additional_launch_point_game_object.transform.rotation);
 
                 particle_effects.Add(the_particle_effect);
             }

@@ -98,8 +98,9 @@ public class LoginTabUI : MonoBehaviour
     {
         if (errors.Length != 0)
         {
-            // On error the message is built but not shown, and the login screen stays open.
+            // On error the message is shown, and the login screen stays open.
             ObscuredString error_message_string = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+            UIManager.enableMessageWindow(error_message_string);
         }
         else
         {

@@ -246,8 +246,9 @@ public class LootCrateManager : MonoBehaviour {
         box_unlock_content_items.AddRange(SceneInventory.getLockedSceneDefinitions().Cast<ContentItem>().ToList());
         box_unlock_content_items.AddRange(WeaponInventory.getLockedWeaponDefinitions().Cast<ContentItem>().ToList());
 
-        // This uses Dictionary.Add, so calling buildContentUnlocker a second time throws on the
-        // duplicate level keys. The reward dictionary is never cleared.
+        // The reward dictionary is filled with Dictionary.Add, so it is cleared before each
+        // rebuild.
+        level_based_deul_tokens_rewards.Clear();
         buildLevelBasedUnlocksInventory();
     }
 

@@ -63,8 +63,8 @@ public class NewMessageOfTheDayUI : MonoBehaviour
    void OnEnable()
    {
       loadMessageOfTheDays();
-      // Starts on the last entry, the newest one. With an empty list this is -1 and the indexing
-      // in setMessageOfTheDay throws.
+      // Starts on the last entry, the newest one. With an empty list this is -1, and
+      // setMessageOfTheDay shows nothing until definitions exist.
       current_message_index = message_of_the_days.Count - 1;
 
       if (previous_langauge != Localizer.current_language_name)
@@ -124,6 +124,14 @@ public class NewMessageOfTheDayUI : MonoBehaviour
       // Reloads first so the index refers to the current definitions, which may just have been
       // replaced by the language reload.
       loadMessageOfTheDays();
+      if (message_of_the_days.Count == 0)
+      {
+         return;
+      }
+      if (current_message_index < 0)
+      {
+         current_message_index = message_of_the_days.Count - 1;
+      }
       MessageOfTheDayInformation.MessageOfTheDayDefinition message_of_the_day_to_be_viewed = message_of_the_days[current_message_index];
       
       title_text.text       = message_of_the_days[current_message_index].name;

@@ -662,10 +662,10 @@ public abstract class New_BaseCharacter : MonoBehaviour, MultipartCollider2DInte
             JointAngleLimits2D j = hinge_joint.limits;
 
             // Flipping the z scale reverses the sense of rotation, so each limit is negated to
-            // keep the same physical range. Min and max are negated without being swapped, so a
-            // range of -30..90 becomes 30..-90.
-            j.min = -hinge_joint.limits.min;
-            j.max = -hinge_joint.limits.max;
+            // keep the same physical range. Min and max are negated and swapped, so a range of
+            // -30..90 becomes -90..30.
+            j.min = -hinge_joint.limits.max;
+            j.max = -hinge_joint.limits.min;
 
             hinge_joint.limits = j;
 

@@ -81,6 +81,11 @@ public class New_Breakable : MonoBehaviour
     //
     public virtual void takeDamage(ObscuredInt amount_of_damage, GameObject damaging_object)
     {
+        if (health_state_index >= health_state_objects.Length)
+        {
+            return;
+        }
+
         try
         {
             // This only probes the index; an out of range index throws and is caught below.
@@ -115,7 +120,7 @@ public class New_Breakable : MonoBehaviour
             else
             {
                 // After the last state breaks the index stays one past the end, so any later hit
-                // falls into the clamp above.
+                // is ignored by the check at the top.
                 breakObject(damaging_object);
             }
 
@@ -144,17 +149,16 @@ public class New_Breakable : MonoBehaviour
     // spawns gibs and then destroys itself
     protected void breakHealthState(ObscuredInt state_index)
     {
-        // Uses the current index rather than state_index, so only the state being broken matches
-        // it when they are the same.
-        health_state_objects[health_state_index].GetComponent<New_BreakableHealthState>().becomeBroken();
+        // Breaks the state given by state_index.
+        health_state_objects[state_index].GetComponent<New_BreakableHealthState>().becomeBroken();
 
         // move the next health state to the place of the broken one
-        if (health_state_index + 1 < health_state_objects.Length)
+        if (state_index + 1 < health_state_objects.Length)
         {
             // The next state takes over the broken state's position and rotation so the swap looks
             // seamless.
-            health_state_objects[health_state_index + 1].transform.position = health_state_objects[state_index].transform.position;
-            health_state_objects[health_state_index + 1].transform.rotation = health_state_objects[state_index].transform.rotation;
+            health_state_objects[state_index + 1].transform.position = health_state_objects[state_index].transform.position;
+            health_state_objects[state_index + 1].transform.rotation = health_state_objects[state_index].transform.rotation;
         }
         disableHealthState(state_index);
     }

@@ -63,7 +63,7 @@ public class New_BreakableHealthState : SpriteFlasher {
 		}
     }
     public void becomeBroken() {
-        if (gib_scripts.Count > 0) { launchGibs(); }
+        if (gib_scripts.Count > 0 || breakable_scripts.Count > 0) { launchGibs(); }
         instantiateParticleEffect();
     }
     public void launchGibs() {

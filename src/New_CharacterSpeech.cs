@@ -171,8 +171,11 @@ public class New_CharacterSpeech : MonoBehaviour
 	{
 		if (isActiveAndEnabled)
 		{
-			voice.pitch = Random.Range(1.2f, 1.6f);
-			voice.PlayOneShot(voice.clip, 0.7f);
+			if (voice)
+			{
+				voice.pitch = Random.Range(1.2f, 1.6f);
+				voice.PlayOneShot(voice.clip, 0.7f);
+			}
 			played_ouch = true;
 		}
 	}

@@ -182,7 +182,7 @@ public abstract class New_HandheldItem: MonoBehaviour{
 			if(additional_launch_point_game_object != null) {
 				particle_effect = GameObject.Instantiate(
 					particle_effect_prefabs[counter],
-					additional_launch_point_position, additional_launch_point_game_object.transform.localRotation) as GameObject;
+					additional_launch_point_position, additional_launch_point_game_object.transform.rotation) as GameObject;
 				particle_effects.Add(particle_effect);
 			}
 		}

@@ -97,13 +97,14 @@ public class New_Bullet : New_Projectile
 		base.OnBecameInvisible();
 	}
 
-	public void OnBecameVisible()
+	public override void OnBecameVisible()
 	{
 		if(GetComponent<TrailRenderer>())
 		{
 			// Restores the stored trail length; until Start stores it, the value stays zero.
 			GetComponent<TrailRenderer>().time = trail_time;
 		}
+		base.OnBecameVisible();
 	}
 
 	public override void OnCollisionEnter2D(Collision2D other)

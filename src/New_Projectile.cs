@@ -93,6 +93,11 @@ public class New_Projectile : MonoBehaviour
         is_off_screen = true;
     }
 
+    public virtual void OnBecameVisible()
+    {
+        is_off_screen = false;
+    }
+
     // Collisions.
 
     public virtual void OnCollisionEnter2D(Collision2D collision_2d)

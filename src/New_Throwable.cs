@@ -108,7 +108,7 @@ public class New_Throwable: New_Weapon {
 		main_projectile_object.GetComponent<New_Projectile>().knockback_force = force;
         main_projectile_object.tag = "Projectile";
 
-		// Returns throwable_breakable_prefab rather than the spawned projectile_root_object.
-		return throwable_breakable_prefab;
+		// Returns the spawned projectile_root_object.
+		return projectile_root_object;
 	}
 }

@@ -119,7 +119,9 @@ public class ObjectManager : MonoBehaviour
 
     public static GameObject Instantiate(GameObject prefab, ObscuredVector3 position, ObscuredQuaternion rotation, Transform the_parent)
     {
-        return instantiateGameObject(prefab, position, rotation, true, the_parent, false, true);
+        GameObject game_object = instantiateGameObject(prefab, position, rotation, true, the_parent, false, true);
+        game_object.transform.rotation = rotation;
+        return game_object;
     }
 
     /// <summary>

@@ -244,7 +244,7 @@ public static partial class PlayerDatabaseUtils {
         }
 
         if (response == null) {
-            Debug.Log(colorMessage(request.Exception.ToString(), API_ERROR_COLOR));
+            Debug.Log(colorMessage(request.Exception != null ? request.Exception.ToString() : request.State.ToString(), API_ERROR_COLOR));
             return;
         }
 

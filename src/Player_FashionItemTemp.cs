@@ -24,9 +24,9 @@ public class Player_FashionItemTemp : MonoBehaviour
                 }
                 else {
                     if (child.name == "FashionItem" + FashionItemInventory.current_owned_fashion_item.clean_name) {
-                        // GameObject.Find searches the whole scene, so it may return a match
-                        // outside this character if one has the same name.
-                        player_script.currently_equipped_fashion_item = GameObject.Find("FashionItem" + FashionItemInventory.current_owned_fashion_item.clean_name).GetComponent("FashionItem") as FashionItem;
+                        // The component is taken from this child, so only this character's
+                        // item is used, even while the child is still inactive.
+                        player_script.currently_equipped_fashion_item = child.GetComponent("FashionItem") as FashionItem;
                         child.gameObject.SetActive(true);
                     }
                     else {

@@ -52,11 +52,12 @@ public class PooliSpecial : CharacterSpecial
 
 	public override void stopSpecial()
 	{
-        // The restore below runs on every call, even when no special was active, so it can disable
-        // slow motion and write back saved values that were never taken.
+        // The restore below runs only when a special was active before this call, so slow motion
+        // and the saved values are touched once per activation.
+        bool was_using_special = is_using_special;
         base.stopSpecial();
 
-        if (is_using_special == false)
+        if (was_using_special == true && is_using_special == false)
         {
             TimeManager.instance.DisableStaticSlowMotion(200, "Pooli's special slow motion event stopped");
 

@@ -23,7 +23,7 @@ public class JessicaSpecial : CharacterSpecial
             enemy.gameObject.SetActive(false);
             
             // The round is won only when the first player is still alive.
-            if (GameMode.player_scripts[0].is_dead == false)
+            if (GameManager.game_mode != null && GameMode.player_scripts[0].is_dead == false)
             GameManager.game_mode.playerWin();
 		}
 	}

@@ -16,11 +16,10 @@ public class Rabbit : MonoBehaviour
 
 	private void Start()
 	{
-		GameManager.game_mode.playerWin();
-		GameManager.game_mode.game_is_over = true;
 		if (GameManager.game_mode != null)
 		{
 			GameManager.game_mode.playerWin();
+			GameManager.game_mode.game_is_over = true;
 		}
 		bones = GetComponentsInChildren<Rigidbody2D>();
 		// Turns the rabbit around when it appears right of the camera centre.

@@ -186,6 +186,7 @@ public class SelectionSlotUI : MonoBehaviour
             {
                     // The current occupant goes back to its list parent first; clearing
                     // slotted_object stops objectToSlot from removing it a second time.
+                    slotted_object.GetComponent<CanvasGroup>().blocksRaycasts = true;
                     slotted_object.GetComponent<SelectionUI>().returnToParent();
                     slotted_object = null;
 

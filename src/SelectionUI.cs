@@ -153,21 +153,24 @@ public class SelectionUI : DragHandlerUI
 			selector_ui.findOpenSlot();
 			if (selector_ui.selected_slot == null)
 			{
+				returnToParent();
+				selector_ui.selectObject(gameObject);
 				return;
 			}
 		}
 
 		//if a object already exists in the slot, remove it
+		var target_slot = selector_ui.selected_slot;
 		if (selector_ui.selected_slot.GetComponent<SelectionSlotUI>().slotted_object != null)
 		{
 			selector_ui.removeObjectFromSlot(selector_ui.selected_slot.GetComponent<SelectionSlotUI>().slotted_object);
 		}
 
 		//place this object into the selected slot
-		selector_ui.selected_slot.GetComponent<SelectionSlotUI>().slotted_object = gameObject;
+		target_slot.GetComponent<SelectionSlotUI>().slotted_object = gameObject;
 		// worldPositionStays is false so the entry adopts the slot's local frame before being
 		// centered at its origin.
-		gameObject.transform.SetParent(selector_ui.selected_slot.transform, false);
+		gameObject.transform.SetParent(target_slot.transform, false);
 		gameObject.transform.localPosition = new Vector2(0, 0);
 		gameObject.GetComponent<CanvasGroup>().blocksRaycasts = false;
 

@@ -590,6 +590,8 @@ public class EconomyTests
         AugmentSelectorUI ui = screen.AddComponent<AugmentSelectorUI>();
         ui.augment_slot_panel = slots;
         ui.augment_selection_panel = child(screen, "AugmentSelectionPanel");
+        child(screen, "AugmentsInDragCanvas");
+        child(screen, "TargetScrollbarAugments", typeof(Scrollbar));
         root.SetActive(true);
         return ui;
     }
@@ -616,6 +618,18 @@ public class EconomyTests
             tiles[0].objectSelect_Button();
             tiles[0].objectSelect_Button();
             Assert.Same(tiles[0].gameObject, slot.slotted_object);
+
+            // A tile dragged up onto the filled slot takes its place; the other goes back to the list.
+            var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            Input.mousePosition = new Vector3(100, 100, 0);
+            tiles[2].OnBeginDrag(drag);
+            Input.mousePosition = new Vector3(100, 300, 0);
+            tiles[2].OnDrag(drag);
+            slot.OnPointerEnter();
+            tiles[2].OnEndDrag(drag);
+            Assert.Same(tiles[2].gameObject, slot.slotted_object);
+            Assert.Same(ui.augment_selection_panel.transform, tiles[0].transform.parent);
+            put(tiles[0]);
 
             // A conflicting type is refused with a message; another augment takes the slot's place.
             Assert.Same(tiles[0], put(tiles[1]));

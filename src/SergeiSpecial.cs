@@ -73,6 +73,7 @@ public class SergeiSpecial : CharacterSpecial
     /// </summary>
     public void pullString()
     {
+        thrown_shotgun.SetActive(true);
         Collider2D[] col2ds = thrown_shotgun.GetComponentsInChildren<Collider2D>(true);
 
         foreach (Collider2D col2d in col2ds)

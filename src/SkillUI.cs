@@ -83,9 +83,10 @@ public class SkillUI : MonoBehaviour
         // is meant to run once per row; resetSkill refreshes a row without adding bars.
         instantiateSkillBarPrefabs(); // instantiate the skill point bars (dependent on max_level)
 
-        // This takes every Image under this object, so any other Image in the row would also be
-        // recolored as a skill point.
-        skill_point_images = GetComponentsInChildren<Image>(); // = to the number of skill bars
+        // Only the bars directly under the skill bars object count as skill points; the plus button
+        // and any other Image in the row are left alone.
+        skill_point_images = System.Array.FindAll(skill_bars_game_object.GetComponentsInChildren<Image>(),
+            img => img.transform.parent == skill_bars_game_object.transform && img.gameObject != skill_bars_plus_game_object); // = to the number of skill bars
         setSkillImages();
     }
 
@@ -161,8 +162,8 @@ public class SkillUI : MonoBehaviour
             return;
         }
 
-        // The cap is the number of images found, not max_skill_level.
-        if (current_skill_level < skill_point_images.Length)
+        // The cap is max_skill_level.
+        if (current_skill_level < max_skill_level)
         {
             current_skill_level++;
 

@@ -70,6 +70,7 @@ public class SkillsUI : MonoBehaviour
     void OnEnable()
     {
         //Reset Skills when the panel is shown.
+        if (skills.Count > 0) loadSkills();
         for (ObscuredInt i = 0; i < skills.Count; i++)
         { 
             skill_uis[i].resetSkill(skills[i]);

@@ -289,8 +289,8 @@ public class SurvivalGameModeRunOverUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Lowers the music by 20 while the counts play. Only a tickUpTo call with final_tick true
-    /// raises it again, and every call here uses the default value.
+    /// Lowers the music by 20 while the counts play and raises it again once they finish. Every
+    /// tickUpTo call here uses the default final_tick value.
     /// </summary>
     public IEnumerator startTicks()
     {
@@ -305,6 +305,8 @@ public class SurvivalGameModeRunOverUI : MonoBehaviour
         // Sets the running total to the exact value, replacing the step-sized sum built up during
         // the ticks.
         score_text.text = survival_game_mode_run.player_score.ToString();
+
+        AudioManager.instance.increaseVolume(20, AudioManager.SoundType.Music);
     }
 
     /// <summary>

@@ -82,9 +82,9 @@ public class TheatreScene : GameModeScene
         camera_main = Camera.main;
 
         start_time = Time.time;
-        // journey_length divides the lerp fractions. If the camera already sits at
-        // camera_lerp_position it is zero, and the fraction becomes infinite or NaN.
-        journey_length = Vector3.Distance(camera_main.transform.position, camera_lerp_position);
+        // journey_length divides the lerp fractions. It is kept above zero so a camera that
+        // already sits at camera_lerp_position reaches its targets instead of producing NaN.
+        journey_length = Mathf.Max(Vector3.Distance(camera_main.transform.position, camera_lerp_position), Mathf.Epsilon);
 
         is_opening_curtain = true;
     }

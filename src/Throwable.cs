@@ -130,6 +130,7 @@ public class Throwable : Weapon
             {
                 ai_automatic_weapon_shooting_timer = ai_automatic_weapon_shooting_timer_reset;
                 is_aiming = false;
+                throw_time = 0f;
             }
 
             // Firing also waits on the shared fire-rate timer, which Weapon.Update counts down

@@ -36,16 +36,19 @@ public class ThrowingBottles : MonoBehaviour {
 		bottles = GameObject.FindGameObjectsWithTag ("Bottle");
 
 		if (GameData.pause == false) {
+			bool near = false;
 			foreach (GameObject bullet in bullets) {
 				foreach (GameObject bottle in bottles) {
-					// Each pair overwrites the time scale, so the last pair checked decides it: a
-					// near pair can be undone by a later far pair.
+					// Any near pair slows time; once no pair is near, the slow motion ends.
 					if (Vector3.Distance(bullet.transform.position, bottle.transform.position) <= 5) {
-						Time.timeScale = 0.05f;
-					} else if (Time.timeScale < 1) {
-						Time.timeScale = 1;
+						near = true;
 					}
 				}
+			}
+			if (near) {
+				Time.timeScale = 0.05f;
+			} else if (Time.timeScale == 0.05f || (bullets.Length > 0 && bottles.Length > 0 && Time.timeScale < 1)) {
+				Time.timeScale = 1;
 			}
 		}
 	}

@@ -30,8 +30,12 @@ public class TimeManager : MonoBehaviour
     private void Awake()
     {
         SuperLogger.Log("TimeManager Awake");
-        // The last TimeManager to wake becomes the static instance; an earlier one is not
-        // destroyed here.
+        // The first TimeManager to wake becomes the static instance; a later one removes itself.
+        if (instance != null && instance != this)
+        {
+            Destroy(this);
+            return;
+        }
         instance = this;
     }
 

@@ -155,7 +155,7 @@ public class Versus : MonoBehaviour {
 
 		// This only runs after bulb has already been dereferenced above, so it never guards those
 		// earlier uses.
-		if(bulb.gameObject == null){
+		if(bulb == null){
 			bulbLight.GetComponent<SpriteRenderer> ().color = new Color (0, 0, 0, 1);
 			if(GameObject.Find ("Lightb")){
 				GameObject.Find ("Lightb").GetComponent<Light>().intensity = 0;
@@ -172,18 +172,20 @@ public class Versus : MonoBehaviour {
 		P_Bullets = GameObject.FindGameObjectsWithTag ("P_Bullet");
 		E_Bullets = GameObject.FindGameObjectsWithTag ("E_Bullet");
 
+		bool bulletsClose = false;
 		foreach (GameObject pObject in P_Bullets ) {
 			foreach (GameObject eObject in E_Bullets ) {
-				// Each pair of opposing bullets sets the time scale on its own, so only the last
-				// pair checked decides it; a close pair earlier in the loop is overwritten by a
-				// later pair that is farther apart. With no bullets from either side, the time
-				// scale is left as it was.
+				// Any close pair of opposing bullets slows time; once no pair is close, a slowed
+				// time scale returns to normal.
 				if(bulletsMet == false && Vector3.Distance(pObject.transform.position, eObject.transform.position) <= 4f){
-					Time.timeScale = 0.02f;
-				}else{
-					Time.timeScale = 1f;
+					bulletsClose = true;
 				}
 			}
+		}
+		if (bulletsClose) {
+			Time.timeScale = 0.02f;
+		} else if (Time.timeScale == 0.02f) {
+			Time.timeScale = 1f;
 		}
 
 		// A round ends when either player dies, or when both players misfire, or when both lose
@@ -455,7 +457,7 @@ public class Versus : MonoBehaviour {
 		}
 		// With no fingers down, both players are re-armed, so on mobile each player can fire again
 		// with the next fresh touch.
-		if (Input.touchCount == 0) {
+		if (Input.touchCount == 0 && (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.WP8Player)) {
 			p1_ShotMade = false;
 			p1UsesTouch1 = false;
 			p1UsesTouch2 = false;

@@ -342,7 +342,7 @@ public class Weapon : HandheldItem
 
         // Automatic AI weapons switch to a 0.05 s draw and fire rate after their first shot,
         // overriding the skill-based rate.
-        if(!character_script.is_player && is_automatic)
+        if(!doesnt_require_character && !character_script.is_player && is_automatic)
         {
             calculated_draw_duration = 0.05f;
             fire_rate = 0.05f;

@@ -95,7 +95,7 @@ public class AccountTests : IDisposable
         Engine.Frame();
     }
 
-    // 1. Create an account: the new account is logged in and the guest's progress becomes its own.
+    // Create an account: the new account is logged in and the guest's progress becomes its own.
     [Fact]
     public void NewAccountLogsInWithTheGuestsProgress()
     {
@@ -135,7 +135,7 @@ public class AccountTests : IDisposable
         Assert.True(Account.is_guest);
     }
 
-    // 2. Log in: the token and name are stored, the account's progress is loaded and the screen closes.
+    // Log in: the token and name are stored, the account's progress is loaded and the screen closes.
     [Fact]
     public void LoginLoadsTheAccountsProgressAndClosesTheScreen()
     {
@@ -163,7 +163,7 @@ public class AccountTests : IDisposable
         Assert.Equal(saved_tokens, (int)Account.deul_tokens);
     }
 
-    // 3. Log out: confirmed on the are-you-sure window, the account is the guest again with the
+    // Log out: confirmed on the are-you-sure window, the account is the guest again with the
     // guest's progress, the HUD shows it, and so does the next start.
     [Fact]
     public void LogoutReturnsToTheGuestsProgress()
@@ -192,7 +192,7 @@ public class AccountTests : IDisposable
         Assert.StartsWith("exit 0\nScene: NewMainMenu\nUser: Guest (guest)\nUser token: none", SceneObjects.startHost(world.data_path, "http://127.0.0.1:1/"));
     }
 
-    // 4. Change username: the new name logs in, the old one no longer does.
+    // Change username: the new name logs in, the old one no longer does.
     [Fact]
     public void ChangedUsernameLogsInAndTheOldOneNoLonger()
     {
@@ -217,7 +217,7 @@ public class AccountTests : IDisposable
         Assert.Equal(new_username, (string)Account.username);
     }
 
-    // 5. Forgotten password / username: the server sends the mail; an unknown name or address shows
+    // Forgotten password / username: the server sends the mail; an unknown name or address shows
     // the server's message.
     [Fact]
     public void ForgottenPasswordAndUsernameMailsAreSent()
@@ -259,7 +259,7 @@ public class AccountTests : IDisposable
         Assert.Equal(mails + 2, world.server.mails.Count);
     }
 
-    // 6. (issue 3) A user's progress saved to the server comes back through Account.LoadAllAccountData
+    // A user's progress saved to the server comes back through Account.LoadAllAccountData
     // on a device with no copy of its own, inventories included.
     [Fact]
     public void ServerSavedProgressComesBackOnAFreshLoad()
@@ -283,7 +283,7 @@ public class AccountTests : IDisposable
         Assert.Equal(username, (string)localCopy(username).username);
     }
 
-    // 6. A guest's progress goes through ObscuredPrefs.
+    // A guest's progress goes through ObscuredPrefs.
     [Fact]
     public void GuestProgressComesBackFromThePrefs()
     {
@@ -301,7 +301,7 @@ public class AccountTests : IDisposable
 
             Assert.Equal(guest_tokens + 15, (int)Account.deul_tokens);
             Assert.True(WeaponInventory.owned_weapons.ContainsKey(weapon));
-            // (issue 7) The session still running, saved with the progress, is not recorded again
+            // The session still running, saved with the progress, is not recorded again
             // as a finished one by the load.
             Assert.DoesNotContain(StatisticRecorder.play_session_stats, s => s.start_datetime.unix_timestamp == StatisticRecorder.play_session_stat.start_datetime.unix_timestamp);
         }
@@ -313,7 +313,7 @@ public class AccountTests : IDisposable
         }
     }
 
-    // (issue 3) With the server down, the login is retried up to MAX_REQUEST_RETRIES times, then the
+    // With the server down, the login is retried up to MAX_REQUEST_RETRIES times, then the
     // player is told the server is down.
     [Fact]
     public void LoginRetriesUntilItGivesUpWhenTheServerIsDown()

@@ -53,7 +53,7 @@ public class EconomyTests
         else Account.addDeulTokensWithoutModifier(amount - Account.deul_tokens);
     }
 
-    // ---- 1. Shop ----
+    // ---- Shop ----
 
     static ShopUI openShop(out GameObject template)
     {
@@ -145,7 +145,7 @@ public class EconomyTests
         finally { UnityEngine.Object.Destroy(shop.gameObject); UnityEngine.Object.Destroy(template); Engine.Frame(); }
     }
 
-    // ---- 2. Loot crates ----
+    // ---- Loot crates ----
 
     static ICollection<ObscuredString> unlockedOf(ContentItem.InventoryEnumType type)
     {
@@ -301,7 +301,7 @@ public class EconomyTests
         }
     }
 
-    // ---- 7. Experience and levels ----
+    // ---- Experience and levels ----
 
     [Fact]
     public void ExperienceRaisesLevelsWithACrateAndASkillPointShownOnTheBar()
@@ -332,7 +332,7 @@ public class EconomyTests
         finally { UIManager.hideExperienceBar(); }
     }
 
-    // ---- 3/4. Customize and skills ----
+    // ---- Customize and skills ----
 
     static GameObject customizeScreen(GameObject root)
     {
@@ -402,7 +402,7 @@ public class EconomyTests
         finally { UnityEngine.Object.Destroy(menu); Engine.Frame(); }
     }
 
-    // ---- 6. Achievements ----
+    // ---- Achievements ----
 
     [Fact]
     public void EarningAchievementsRewardsOnceShowsTheirNoticesInTurnAndSaves()
@@ -466,7 +466,7 @@ public class EconomyTests
         finally { UnityEngine.Object.Destroy(screen); UnityEngine.Object.Destroy(template); Engine.Frame(); }
     }
 
-    // ---- 8. Demo items ----
+    // ---- Demo items ----
 
     [Fact]
     public void DemoPackIsLentAfterARewardedAdAndExpiresAfterTwoHours()
@@ -520,7 +520,7 @@ public class EconomyTests
         }
     }
 
-    // ---- 5. Augments in a game mode ----
+    // ---- Augments in a game mode ----
 
     [Fact]
     public void EquippedAugmentsAreCreatedInSurvivalActAndCountDownByRoundsAndRuns()

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Issue 8: languages, messages of the day, the main menu and its account HUD, options,
+// Languages, messages of the day, the main menu and its account HUD, options,
 // unlockables, statistics, credits and leaderboards, each from its entry on the shared world.
 [Collection("Game")]
 public class MenuTests
@@ -118,7 +118,7 @@ public class MenuTests
     }
 
 
-    // 1. The Russian package is fetched and stored; setLanguage switches the bundled texts and the
+    // The Russian package is fetched and stored; setLanguage switches the bundled texts and the
     // item names.
     [Fact]
     public void RussianPackageIsFetchedAndLanguagesSwitch()
@@ -150,7 +150,7 @@ public class MenuTests
         }
     }
 
-    // 1. A saved Russian language gets its translations at the next start (the start's loaders
+    // A saved Russian language gets its translations at the next start (the start's loaders
     // again, the Localizer as a new process has it), and that start works with the server gone.
     [Fact]
     public void SavedRussianIsAppliedAtTheNextStartAlsoOffline()
@@ -179,7 +179,7 @@ public class MenuTests
         }
     }
 
-    // 2. The messages load in the player's language, page, are marked read on close, and the
+    // The messages load in the player's language, page, are marked read on close, and the
     // menu badge counts the unread ones.
     [Fact]
     public void MessagesOfTheDayPageAndAreMarkedRead()
@@ -217,7 +217,7 @@ public class MenuTests
         }
     }
 
-    // 2. (issue 8) Going back to the menu keeps the interstitial countdown the duels advanced: the
+    // Going back to the menu keeps the interstitial countdown the duels advanced: the
     // messages' ad data fills it once a session.
     [Fact]
     public void MenuVisitKeepsTheInterstitialCountdown()
@@ -239,7 +239,7 @@ public class MenuTests
         }
     }
 
-    // 3. Each main-menu button opens its screen; crates need a crate; quit asks first.
+    // Each main-menu button opens its screen; crates need a crate; quit asks first.
     [Fact]
     public void MainMenuButtonsOpenTheirScreens()
     {
@@ -291,7 +291,7 @@ public class MenuTests
         }
     }
 
-    // 3. The account HUD shows name, tokens, level and the log-in label, in the current language.
+    // The account HUD shows name, tokens, level and the log-in label, in the current language.
     [Fact]
     public void AccountHudShowsTheAccount()
     {
@@ -326,7 +326,7 @@ public class MenuTests
         }
     }
 
-    // 4. The options apply through DeviceData, are saved on close and read back by the next load.
+    // The options apply through DeviceData, are saved on close and read back by the next load.
     [Fact]
     public void OptionsAreAppliedSavedAndReadBack()
     {
@@ -376,7 +376,7 @@ public class MenuTests
         }
     }
 
-    // 5. The unlockables screen counts and shows the unlocked items, hides the locked ones' text.
+    // The unlockables screen counts and shows the unlocked items, hides the locked ones' text.
     [Fact]
     public void UnlockablesListLockedAndUnlocked()
     {
@@ -428,7 +428,7 @@ public class MenuTests
         return panel.GetComponentsInChildren<T>().Select(r => field(r).text).ToArray();
     }
 
-    // 6. The statistics screen shows what the server worked out from the play sessions: a Survival
+    // The statistics screen shows what the server worked out from the play sessions: a Survival
     // run recorded in a new start's session, saved as an account's, fetched on a device without its copy.
     [Fact]
     public void StatisticsScreenShowsTheRecordedStatistics()
@@ -471,7 +471,7 @@ public class MenuTests
         }
     }
 
-    // 7. The credits screen lists the credits; the leaderboards fill their rows and switch boards.
+    // The credits screen lists the credits; the leaderboards fill their rows and switch boards.
     [Fact]
     public void CreditsAndLeaderboardsFillTheirRows()
     {
@@ -539,7 +539,7 @@ public class MenuTests
         return (root, manager.welcome_message_ui, manager.login_ui);
     }
 
-    // 3. A guest's first main menu shows the welcome message; the next one opens the login panel.
+    // A guest's first main menu shows the welcome message; the next one opens the login panel.
     [Fact]
     public void WelcomeMessageShowsOnce()
     {
@@ -567,7 +567,7 @@ public class MenuTests
         }
     }
 
-    // 4. Volumes saved at one start reach the mixers when the next start loads the device data.
+    // Volumes saved at one start reach the mixers when the next start loads the device data.
     [Fact]
     public void SavedVolumesReachTheMixersAfterALoad()
     {

@@ -136,11 +136,11 @@ public static class ALTARIOSceneManager
             current_scene_load.start_datetime = DateTime.UtcNow;
             current_scene_load.start_scene_name = SceneManager.GetActiveScene().name;
 
-            AsyncOperation load_scene_async2 = SceneManager.LoadSceneAsync(scene_name);
+            AsyncOperation load_scene_async = SceneManager.LoadSceneAsync(scene_name);
             // The scene is held before activation. LoadingScreen receives the operation and
             // decides when the scene shows.
-            load_scene_async2.allowSceneActivation = false;
-            LoadingScreen.load_scene_async2 = load_scene_async2;
+            load_scene_async.allowSceneActivation = false;
+            LoadingScreen.load_scene_async = load_scene_async;
         }
     }
 

@@ -128,7 +128,7 @@ public static class ContentUnlocker
         // The save prompt is hidden before saving so it does not cover the crate UI. The same
         // order is used by every save in this class.
         PlayerDatabaseUtils.should_show_save_ui = false;
-        PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+        PlayerDatabase.saveAllAccountData(checkForUnlocks);
     }
 
     // This one gives the player augments
@@ -139,7 +139,7 @@ public static class ContentUnlocker
         loot_box_ui_script.setAugmentItemsAcquired(augments);
         loot_box_ui_script.showLootBox();
         PlayerDatabaseUtils.should_show_save_ui = false;
-        PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+        PlayerDatabase.saveAllAccountData(checkForUnlocks);
     }
 
     /// <summary>
@@ -174,7 +174,7 @@ public static class ContentUnlocker
             loot_box_ui_script.setAugmentItemsAcquired(augments);
             level_up_notification_ui_script.showLevelUpNotification(loot_box_ui_script);
             PlayerDatabaseUtils.should_show_save_ui = false;
-            PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+            PlayerDatabase.saveAllAccountData(checkForUnlocks);
         }
         else
         {
@@ -185,7 +185,7 @@ public static class ContentUnlocker
             content_items_for_ui = crates;
             level_up_notification_ui_script.showLevelUpNotification(loot_box_ui_script);
             PlayerDatabaseUtils.should_show_save_ui = false;
-            PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+            PlayerDatabase.saveAllAccountData(checkForUnlocks);
         }
 
        
@@ -203,14 +203,14 @@ public static class ContentUnlocker
             Debug.Log("No unlocks");
             loot_box_ui_script.showLootBox();
             PlayerDatabaseUtils.should_show_save_ui = false;
-            PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+            PlayerDatabase.saveAllAccountData(checkForUnlocks);
         }
         else
         {
             unlockItems(crates);
             content_items_for_ui = crates;
             PlayerDatabaseUtils.should_show_save_ui = false;
-            PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+            PlayerDatabase.saveAllAccountData(checkForUnlocks);
         }
 
        
@@ -220,7 +220,7 @@ public static class ContentUnlocker
     /// <summary>
     /// deal with the callbacks that update the items that have been unlocked to the server
     /// </summary>
-    public static void checkForUnlocks2(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions)
+    public static void checkForUnlocks(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions)
     {
 
         if (errors.Length > 0)
@@ -417,8 +417,8 @@ public static class ContentUnlocker
         // level-ups includes items.
         if (deul_tokens_reward_acquired && !level_based_item_reward_acquired)
         {
-            List<ContentItem> leveled_up_items_2 = unlockRandomItems(3);
-            leveled_up_items.AddRange(leveled_up_items_2);
+            List<ContentItem> random_unlocked_items = unlockRandomItems(3);
+            leveled_up_items.AddRange(random_unlocked_items);
         }
 
         return leveled_up_items;

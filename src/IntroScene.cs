@@ -44,7 +44,7 @@ public class IntroScene : MonoBehaviour
         if (intro_has_finished && GameStartUp.data_loading_has_finished)
         {
             PlayerDatabaseUtils.disableRequestUI("Initial Load");
-            LoadingScreen.load_scene_async2.allowSceneActivation = true;
+            LoadingScreen.load_scene_async.allowSceneActivation = true;
         }
     }
 

@@ -7,7 +7,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 /// </summary>
 public static class LoadingScreen
 {
-    public static AsyncOperation load_scene_async2;
+    public static AsyncOperation load_scene_async;
 
     public static ObscuredBool should_show_loading_screen = false;
 }

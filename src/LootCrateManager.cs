@@ -60,7 +60,7 @@ public class LootCrateManager : MonoBehaviour {
             loot_box_ui_script.showLootBox();
             PlayerDatabaseUtils.should_show_save_ui = false;
 
-            PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+            PlayerDatabase.saveAllAccountData(checkForUnlocks);
             
             return;
         }
@@ -71,13 +71,13 @@ public class LootCrateManager : MonoBehaviour {
         // Turns off the save UI for this save only, because the crate has its own display.
         PlayerDatabaseUtils.should_show_save_ui = false;
         content_items_for_ui = the_unlocks;
-        PlayerDatabase.saveAllAccountData(checkForUnlocks2);
+        PlayerDatabase.saveAllAccountData(checkForUnlocks);
     }
 
     /// <summary>
     /// Save completion callback. The joined error or action text is built here but never used.
     /// </summary>
-    public static void checkForUnlocks2(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions) {
+    public static void checkForUnlocks(PlayerDatabaseUtils.ObscuredResponseError[] errors, ObscuredString[] actions) {
         if (errors.Length > 0) {
             string full_erros = PlayerDatabaseUtils.getConcatenatedErrors(errors);
         } else {

@@ -26,7 +26,7 @@ public static partial class PlayerDatabaseUtils {
         return (ObscuredString)"<color=" + color_name + ">" + message + "</color>";
     }
     
-    public static long toUnixTime2(this System.DateTime datetime) {
+    public static long toUnixTime(this System.DateTime datetime) {
         var timeSpan = (datetime - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc));
         return System.Convert.ToInt64(timeSpan.TotalSeconds);
     }

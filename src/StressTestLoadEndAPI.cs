@@ -38,7 +38,7 @@ public static class StressTestLoadEndAPI {
         PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_end/", HTTPMethods.Post, request_finished_delegate);
         request.addField("id", stress_test_id);
         // Taken on the client when the request is built, so retries resend the original end time.
-        request.addField("test_end_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_end_datetime", PlayerDatabaseUtils.toUnixTime(DateTime.UtcNow).ToString());
         request.addField("package", string.Empty);
         request.send();
     }

@@ -51,7 +51,7 @@ public static class StressTestLoadStartAPI {
         PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_load_start/", HTTPMethods.Post, request_finished_delegate);
         request.addField("username", PlayerDatabase2.username);
         // Taken when the request is built, so a retried request keeps the first start time.
-        request.addField("test_start_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_start_datetime", PlayerDatabaseUtils.toUnixTime(DateTime.UtcNow).ToString());
         request.addField("package", "<PACKAGE_SECRET>");
         request.send();
     }

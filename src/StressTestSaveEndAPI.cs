@@ -33,7 +33,7 @@ public static class StressTestSaveEndAPI {
         PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_save_end/", HTTPMethods.Post, request_finished_delegate);
         request.addField("id", stress_test_id);
         // The timestamp is fixed before sending, so retries keep the original end time.
-        request.addField("test_end_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_end_datetime", PlayerDatabaseUtils.toUnixTime(DateTime.UtcNow).ToString());
         request.addField("package", string.Empty);
         request.send();
     }

@@ -39,7 +39,7 @@ public static class StressTestSaveStartAPI {
 
         PlayerDatabaseUtils.LoginExemptHttpRequest request = new PlayerDatabaseUtils.LoginExemptHttpRequest("/stress_test_manager/no_login/stress_test_save_start/", HTTPMethods.Post, request_finished_delegate);
         request.addField("username", PlayerDatabase2.username);
-        request.addField("test_start_datetime", PlayerDatabaseUtils.toUnixTime2(DateTime.UtcNow).ToString());
+        request.addField("test_start_datetime", PlayerDatabaseUtils.toUnixTime(DateTime.UtcNow).ToString());
         request.addField("package", "<PACKAGE_SECRET>");
         request.send();
     }

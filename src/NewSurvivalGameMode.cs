@@ -474,10 +474,10 @@ public class NewSurvivalGameMode : NewGameMode {
 		CharacterManager.new_player_characters.Add(player_script);
 
 		player_object.AddComponent<VelocityTracker>();
-		DamageInfo penis_damage_info = player_object.AddComponent<DamageInfo>();
-		penis_damage_info.cause = New_BaseCharacter.CauseOfHealthModificationType.Limb;
-		penis_damage_info.damage = 1000;
-		penis_damage_info.who_created_me = player_script.character_info;
+		DamageInfo player_damage_info = player_object.AddComponent<DamageInfo>();
+		player_damage_info.cause = New_BaseCharacter.CauseOfHealthModificationType.Limb;
+		player_damage_info.damage = 1000;
+		player_damage_info.who_created_me = player_script.character_info;
 
 		player_object.AddComponent<New_CharacterSpeech>();
 
@@ -546,10 +546,10 @@ public class NewSurvivalGameMode : NewGameMode {
 				current_active_enemy_script = player_object.AddComponent<AI_ShootingType>();
 
 				player_object.AddComponent<VelocityTracker>();
-				DamageInfo parasite_damage_info = player_object.AddComponent<DamageInfo>();
-				parasite_damage_info.cause = New_BaseCharacter.CauseOfHealthModificationType.Limb;
-				parasite_damage_info.damage = 1000;
-				parasite_damage_info.who_created_me = current_active_enemy_script.character_info;
+				DamageInfo enemy_damage_info = player_object.AddComponent<DamageInfo>();
+				enemy_damage_info.cause = New_BaseCharacter.CauseOfHealthModificationType.Limb;
+				enemy_damage_info.damage = 1000;
+				enemy_damage_info.who_created_me = current_active_enemy_script.character_info;
 
 				player_object.AddComponent<New_CharacterSpeech>();
 

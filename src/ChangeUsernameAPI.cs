@@ -64,7 +64,7 @@ public static class ChangeUsernameAPI {
 
         // Any 5xx status is reported as a server-side error without parsing the body. Lower codes,
         // including 4xx, are parsed as JSON for server-sent errors and actions.
-        if (response.StatusCode >= 500) {
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[] { });
             return;
         }

@@ -82,7 +82,7 @@ public static class FetchAllAccountDataAPI {
         else if (response.StatusCode == 426) {
             return;
         }
-        else if (response.StatusCode >= 500) {
+        else if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[] { }, null);
             return;
         }

@@ -116,7 +116,7 @@ public static class FetchGameDataPackageAPI {
         }
 
         // Server failures skip parsing, since the body may not be a response object.
-        if (response.StatusCode >= 500) {
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) {
             call_back(
               PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR,
               new ObscuredString[] {},

@@ -108,7 +108,7 @@ public static class FetchLocalizationPackageAPI {
             return;
         }
 
-        if (response.StatusCode >= 500) {
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) {
             call_back(
               PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR,
               new ObscuredString[] {},

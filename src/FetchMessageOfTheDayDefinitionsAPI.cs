@@ -81,7 +81,7 @@ public static class FetchMessageOfTheDayDefinitionsAPI {
         }
 
         // Server failures skip parsing and report SERVER_SIDE_ERROR.
-        if (response.StatusCode >= 500) {
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) {
             call_back(
               PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR,
               new ObscuredString[] {},

@@ -251,7 +251,7 @@ public static partial class PlayerDatabaseUtils {
         ObscuredString status_code_message = response.StatusCode + " - Request Finished! Text received: ";
         ObscuredString response_body = response.DataAsText;
 
-        if (response.StatusCode != 200) {
+        if (response.StatusCode != StatusCodes.OK) {
             status_code_message = colorMessage(status_code_message, API_ERROR_COLOR);
         }
 

@@ -160,7 +160,7 @@ public static class SaveAllAccountDataAPI
             // this request.
             return;
         }
-        else if (response.StatusCode >= 500)//Server-side issues
+        else if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR)//Server-side issues
         {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0] { });
             return;

@@ -69,7 +69,7 @@ public static class SendForgotPasswordEmailAPI
             // Status 426 returns without calling the callback.
             return;
         }
-        else if (response.StatusCode >= 500)//Server-side issues
+        else if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR)//Server-side issues
         {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0] { });
             return;

@@ -57,8 +57,8 @@ public static class StressTestLoadEndAPI {
         }
         // The error arrays are passed as single values, which relies on conversions defined on
         // ObscuredResponseError.
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode != PlayerDatabaseUtils.StatusCodes.OK) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
         // Only a 200 reaches here, and the server's own errors and actions pass through unchanged.
         PlayerDatabaseUtils.ResponseObject response_object = JsonUtility.FromJson<PlayerDatabaseUtils.ResponseObject>(response.DataAsText);
         call_back(response_object.obscured_errors, response_object.obscured_actions);

@@ -67,8 +67,8 @@ public static class StressTestLoadStartAPI {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0], 0);
             return;
         }
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode != PlayerDatabaseUtils.StatusCodes.OK) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
         // If the reply has no "data" object, the field is left null and the lines below throw.
         StressTestLoadStartResponseObject response_object = JsonUtility.FromJson<StressTestLoadStartResponseObject>(response.DataAsText);
         Debug.Log(response_object.data.stress_test_id);

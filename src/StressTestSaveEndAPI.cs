@@ -50,8 +50,8 @@ public static class StressTestSaveEndAPI {
         }
         // Any status of 500 or above is reported as a server-side error, and other non-200
         // statuses fall to the next line.
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0]); return; }
+        if (response.StatusCode != PlayerDatabaseUtils.StatusCodes.OK) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0]); return; }
         // Only a 200 body is parsed, and the server's own errors and actions are passed through.
         PlayerDatabaseUtils.ResponseObject response_object = JsonUtility.FromJson<PlayerDatabaseUtils.ResponseObject>(response.DataAsText);
         call_back(response_object.obscured_errors, response_object.obscured_actions);

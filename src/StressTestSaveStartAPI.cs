@@ -53,8 +53,8 @@ public static class StressTestSaveStartAPI {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_IS_DOWN, new ObscuredString[0], 0);
             return;
         }
-        if (response.StatusCode >= 500) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
-        if (response.StatusCode != 200) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR) { call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0], 0); return; }
+        if (response.StatusCode != PlayerDatabaseUtils.StatusCodes.OK) { call_back(PlayerDatabaseUtils.ObscuredResponseError.OTHER_ERROR, new ObscuredString[0], 0); return; }
         StressTestSaveStartResponseObject response_object = JsonUtility.FromJson<StressTestSaveStartResponseObject>(response.DataAsText);
         Debug.Log(response_object.data.stress_test_id);
         call_back(response_object.obscured_errors, response_object.obscured_actions, response_object.data.stress_test_id);

@@ -98,7 +98,7 @@ public static class VerifyAuthenticationAPI
             // Status 426 returns without calling the callback.
             return;
         }
-        else if (response.StatusCode >= 500)//Server-side issues
+        else if (response.StatusCode >= PlayerDatabaseUtils.StatusCodes.INTERNAL_SERVER_ERROR)//Server-side issues
         {
             call_back(PlayerDatabaseUtils.ObscuredResponseError.SERVER_SIDE_ERROR, new ObscuredString[0] { }, new AuthenticationData(false));
             return;
@@ -112,7 +112,7 @@ public static class VerifyAuthenticationAPI
 
         // The token was rejected: fall back to a guest session by storing "Guest" as the username
         // and an empty token.
-        if (response.StatusCode == 401)//Invalid token
+        if (response.StatusCode == PlayerDatabaseUtils.StatusCodes.UNAUTHORIZED)//Invalid token
         {
             JSONNode username_json = PrefManager.createSimpleJSONNode("current_logged_in_username", "Guest");
             PrefManager.saveObjectToPrefs("current_logged_in_username", username_json, "general_data");

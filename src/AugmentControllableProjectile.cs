@@ -38,8 +38,8 @@ public class AugmentControllableProjectile : AugmentObject
             {
                 ObscuredVector2 target_position = (Vector2)Camera.main.ScreenToWorldPoint(MobileInput.getTouchPosition(0));
                 Rigidbody2D rb = projectile.GetComponent<Rigidbody2D>();
-                // 57.29578 converts radians to degrees, the unit Rigidbody2D.rotation uses.
-                rb.rotation = Mathf.Atan2(target_position.y - rb.position.y, target_position.x - rb.position.x) * 57.29578f;
+                // Rigidbody2D.rotation is in degrees.
+                rb.rotation = Mathf.Atan2(target_position.y - rb.position.y, target_position.x - rb.position.x) * Mathf.Rad2Deg;
                 ObscuredFloat angle = rb.rotation * Mathf.PI / 180;
                 ObscuredFloat dx = Mathf.Cos(angle);
                 ObscuredFloat dy = Mathf.Sin(angle);

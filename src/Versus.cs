@@ -217,9 +217,8 @@ public class Versus : MonoBehaviour {
 						// with no aim change and no misfire.
 						float angle = Mathf.Atan2 ( Camera.main.ScreenToWorldPoint(Input.mousePosition).y - p1_Shoulder.transform.position.y, Camera.main.ScreenToWorldPoint(Input.mousePosition).x - p1_Shoulder.transform.position.x ) * 1f;
 						if (angle >= -1.7f && angle <= 0.48f) {
-							// 57.29578 converts radians to degrees, so an angle of 0.48 becomes
-							// about 27.5 degrees.
-							p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, angle * 57.29578f);
+							// Radians to degrees: an angle of 0.48 becomes about 27.5 degrees.
+							p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, angle * Mathf.Rad2Deg);
 							// Clicking before the bulb lights makes the misfire permanent for this
 							// round, because the shot branch requires p1_Misfire to be false.
 							if (timer > 0) {
@@ -263,7 +262,7 @@ public class Versus : MonoBehaviour {
 						p1UsesTouch1 = true;
 						p1_point = Mathf.Atan2 (Camera.main.ScreenToWorldPoint (Input.GetTouch (0).position).y - p1_Shoulder.transform.position.y, Camera.main.ScreenToWorldPoint (Input.GetTouch (0).position).x - p1_Shoulder.transform.position.x) * 1f;
 						if (p1_point >= -1.7f && p1_point <= 0.48f) {
-							p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p1_point * 57.29578f);
+							p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p1_point * Mathf.Rad2Deg);
 							if (timer > 0) {
 								p1_Misfire = true;
 							} else if (!p1_Misfire && p1_ReloadTimer <= 0) {
@@ -291,7 +290,7 @@ public class Versus : MonoBehaviour {
 							p1UsesTouch2 = true;
 							p1_point = Mathf.Atan2 (Camera.main.ScreenToWorldPoint (Input.GetTouch (1).position).y - p1_Shoulder.transform.position.y, Camera.main.ScreenToWorldPoint (Input.GetTouch (1).position).x - p1_Shoulder.transform.position.x) * 1f;
 							if (p1_point >= -1.7f && p1_point <= 0.48f) {
-								p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p1_point * 57.29578f);
+								p1_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p1_point * Mathf.Rad2Deg);
 								if (timer > 0) {
 									p1_Misfire = true;
 								} else if (!p1_Misfire && p1_ReloadTimer <= 0) {
@@ -335,7 +334,7 @@ public class Versus : MonoBehaviour {
 						// is accepted.
 						float angle = Mathf.Atan2 (p2_Shoulder.transform.position.y - Camera.main.ScreenToWorldPoint(Input.mousePosition).y, p2_Shoulder.transform.position.x - Camera.main.ScreenToWorldPoint(Input.mousePosition).x) * 1f;
 						if (angle >= -0.7f && angle <= 0.6f) {
-							p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, angle * 57.29578f);
+							p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, angle * Mathf.Rad2Deg);
 							if (timer > 0) {
 								p2_Misfire = true;
 							} else if (!p2_Misfire && p2_ReloadTimer <= 0) {
@@ -371,7 +370,7 @@ public class Versus : MonoBehaviour {
 						p2UsesTouch1 = true;
 						p2_point = Mathf.Atan2 (p2_Shoulder.transform.position.y - Camera.main.ScreenToWorldPoint (Input.GetTouch (0).position).y, p2_Shoulder.transform.position.x - Camera.main.ScreenToWorldPoint (Input.GetTouch (0).position).x) * 1f;
 						if (p2_point >= -0.7f && p2_point <= 0.6f) {
-							p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p2_point * 57.29578f);
+							p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p2_point * Mathf.Rad2Deg);
 							if (timer > 0) {
 								p2_Misfire = true;
 							} else if (!p2_Misfire && p2_ReloadTimer <= 0) {
@@ -399,7 +398,7 @@ public class Versus : MonoBehaviour {
 							p2UsesTouch2 = true;
 							p2_point = Mathf.Atan2 (p2_Shoulder.transform.position.y - Camera.main.ScreenToWorldPoint (Input.GetTouch (1).position).y, p2_Shoulder.transform.position.x - Camera.main.ScreenToWorldPoint (Input.GetTouch (1).position).x) * 1f;
 							if (p2_point >= -0.7f && p2_point <= 0.6f) {
-								p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p2_point * 57.29578f);
+								p2_Shoulder.transform.eulerAngles = new Vector3 (0, 0, p2_point * Mathf.Rad2Deg);
 								if (timer > 0) {
 									p2_Misfire = true;
 								} else if (!p2_Misfire && p2_ReloadTimer <= 0) {

@@ -52,8 +52,8 @@ public class ObjectManager : MonoBehaviour
             {
                 game_object = Instantiate(prefab);
                 game_object.transform.SetParent(the_parent);
-                // Only the position is applied here. The rotation argument is dropped.
                 game_object.transform.position = position;
+                game_object.transform.rotation = rotation;
             }
         }
         else
@@ -119,9 +119,7 @@ public class ObjectManager : MonoBehaviour
 
     public static GameObject Instantiate(GameObject prefab, ObscuredVector3 position, ObscuredQuaternion rotation, Transform the_parent)
     {
-        GameObject game_object = instantiateGameObject(prefab, position, rotation, true, the_parent, false, true);
-        game_object.transform.rotation = rotation;
-        return game_object;
+        return instantiateGameObject(prefab, position, rotation, true, the_parent, false, true);
     }
 
     /// <summary>

@@ -25,9 +25,9 @@ public class AI_PuppetType : Character_PuppetType
     public override void Start()
     {
         base.Start();
-        // The index covers number_of_players, but player_scripts starts empty here, so it must
-        // hold that many entries before Start runs.
-        ObscuredInt random_index = Random.Range(0, GameMode.number_of_players);
+        // Copies the players the character manager holds, and picks one of them.
+        player_scripts = new List<New_BaseCharacter>(CharacterManager.new_player_characters);
+        ObscuredInt random_index = Random.Range(0, player_scripts.Count);
         targeted_player_script = player_scripts[random_index] as Player_PuppetType;
         start_time = Time.time;
     }

@@ -522,14 +522,18 @@ public static class ContentUnlocker
         List<WeightedInt> weighted_ints = new List<WeightedInt>();
         while (number_of_packs > 0)
         {
+            // Each roll draws from its own weights only.
+            weighted_ints.Clear();
             weighted_ints.Add(new WeightedInt(1, 65));
             weighted_ints.Add(new WeightedInt(1, 35));
             augments_acquired.Add(getRandomAugment(weighted_ints));
 
+            weighted_ints.Clear();
             weighted_ints.Add(new WeightedInt(1, 65));
             weighted_ints.Add(new WeightedInt(1, 35));
             augments_acquired.Add(getRandomAugment(weighted_ints));
 
+            weighted_ints.Clear();
             weighted_ints.Add(new WeightedInt(1, 75));
             weighted_ints.Add(new WeightedInt(1, 20));
             weighted_ints.Add(new WeightedInt(1, 5));
@@ -543,6 +547,7 @@ public static class ContentUnlocker
             chance_of_extra_augment = MIN_CHANCE_EXTRA_AUGMENT + 0.5f * SkillInventory.calculateLuckPercentage();
             if (chance_of_unlock_a_third_augment <= chance_of_extra_augment)
             {
+                weighted_ints.Clear();
                 weighted_ints.Add(new WeightedInt(1, 30));
                 weighted_ints.Add(new WeightedInt(1, 30));
                 weighted_ints.Add(new WeightedInt(1, 20));

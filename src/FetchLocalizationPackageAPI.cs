@@ -126,16 +126,16 @@ public static class FetchLocalizationPackageAPI {
         if (response_object.obscured_errors.Length == 0) {
             if (response_object.has_data) {
                 Debug.Log("IT HAD LOCALIZATION DATAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA");
-                // Only the version, the Russian text and the downloaded flag are stored here,
-                // under the keys "localization_version", "Russian" and
-                // "has_downloaded_localization_package".
+                // The version, the Russian text, the whole package and the downloaded flag are
+                // stored here, under the keys "localization_version", "Russian",
+                // "localization_package" and "has_downloaded_localization_package".
                 ObscuredPrefs.SetInt("localization_version", (int) localization_package.version);
                 ObscuredPrefs.SetString("Russian", localization_package.Russian);
+                ObscuredPrefs.SetString("localization_package", JsonUtility.ToJson(localization_package));
                 ObscuredPrefs.SetBool("has_downloaded_localization_package", true);
             } else {
                 Debug.Log("IT DID NOT HAD LOCALIZATION DATAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA");
-                // Reads the "localization_package" key, which this class never writes, so the
-                // result depends on that key being stored somewhere else.
+                // No new data means the cached package is current.
                 localization_package = fetchLocalizationPackageFromPrefs();
             }
         }

@@ -129,6 +129,9 @@ public class MenuTests
         GameWorld.runUntil(() => LocalizationInformation.loading_is_complete);
         Assert.Contains("Пули", ObscuredPrefs.GetString("Russian", ""));
         Assert.True(ObscuredPrefs.GetBool("has_downloaded_localization_package"));
+        LocalizationInformation.LocalizationPackage cached = null;
+        FetchLocalizationPackageAPI.fetchLocalizationPackage_Prefs((errors, actions, package) => cached = package);
+        Assert.Contains("Пули", cached.Russian);   // the offline path and a current version read the cached package
 
         Text label = text(null, "PlayButtonText");
         try

@@ -886,6 +886,7 @@ public class CustomizeUI : MonoBehaviour
         if (errors.Length != 0)
         {
             error_message = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+            UIManager.enableMessageWindow(error_message);
         }
         else
         {

@@ -114,6 +114,7 @@ public class NewSkillsUI : MonoBehaviour
         if (errors.Length != 0)
         {
             ObscuredString everything = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+            UIManager.enableMessageWindow(everything);
         }
         else
         {

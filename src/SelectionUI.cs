@@ -159,6 +159,18 @@ public class SelectionUI : DragHandlerUI
 			}
 		}
 
+		// A stack of more than one stays in the list and one copy is split off into the slot, as a
+		// tap does through the selector.
+		if (augment_stack.stack_amount > 1)
+		{
+			returnToParent();
+			selector_ui.selected_object = gameObject;
+			selector_ui.moveObjectToSlot();
+			selector_ui.deselectObject();
+			selector_ui.deselectSlot();
+			return;
+		}
+
 		//if a object already exists in the slot, remove it
 		var target_slot = selector_ui.selected_slot;
 		if (selector_ui.selected_slot.GetComponent<SelectionSlotUI>().slotted_object != null)

@@ -540,6 +540,7 @@ public class ShopUI : MonoBehaviour
         if (errors.Length > 0)
         {
             ObscuredString final_error = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+            UIManager.enableMessageWindow(final_error);
         }
         else
         {

@@ -158,6 +158,7 @@ public class SkillsUI : MonoBehaviour
         if (errors.Length > 0)
         {
             ObscuredString final_error = PlayerDatabaseUtils.getConcatenatedErrors(errors);
+            UIManager.enableMessageWindow(final_error);
         }
         else
         {

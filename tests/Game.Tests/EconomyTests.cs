@@ -47,6 +47,22 @@ public class EconomyTests
         ((MessageWindowUI)staticField(typeof(UIManager), "message_window_ui")).gameObject.SetActive(false);
     }
 
+    // A logged-in account whose session the server no longer knows: the save that the action makes
+    // is refused, and the screen shows the refusal.
+    static void saveIsRefusedAndShown(Action action)
+    {
+        ObscuredString token = Account.user_token;
+        Account.is_guest = false;
+        Account.user_token = "expired";
+        try
+        {
+            action();
+            GameWorld.runUntil(() => messageShown() != null);
+            Assert.Equal("Your session has expired. Please log in again.", messageShown());
+        }
+        finally { Account.is_guest = true; Account.user_token = token; closeMessage(); }
+    }
+
     static void setTokens(int amount)
     {
         if (Account.deul_tokens > amount) Account.removeDeulTokens(Account.deul_tokens - amount);
@@ -119,6 +135,11 @@ public class EconomyTests
             Assert.DoesNotContain(shop.shop_items_panel_object.GetComponentsInChildren<ShopItemUI>(true), r => r.content_item.name == character.name);
             Assert.Equal(5, (int)saved().deul_tokens);
             Assert.Contains(saved().owned_characters, c => c.name == character.name);
+
+            var weapon = WeaponInventory.getUnlockedAndPurchasableWeaponsDefinitions().First();
+            setTokens(weapon.deul_token_cost);
+            row(shop, weapon.name).shopItemSelect_Button();
+            saveIsRefusedAndShown(shop.purchase_Button);
         }
         finally { UnityEngine.Object.Destroy(shop.gameObject); UnityEngine.Object.Destroy(template); Engine.Frame(); }
     }
@@ -398,6 +419,10 @@ public class EconomyTests
             Assert.Equal(owned + 1, (int)SkillInventory.owned_skills[name].current_points);
             Assert.Equal(owned + 1, (int)saved().owned_skills.First(k => k.name == name).current_points);
             Assert.Equal(available - 1, (int)SkillInventory.calculateTotalSkillPointsAvailable());
+
+            press(screen, "SkillsButton");
+            Engine.Frame();
+            saveIsRefusedAndShown(() => { press(skills.GetComponentsInChildren<NewSkillUI>()[0].gameObject, "PlusButtonImage"); Engine.Frame(); skills.closeUI(); });
         }
         finally { UnityEngine.Object.Destroy(menu); Engine.Frame(); }
     }
@@ -649,6 +674,21 @@ public class EconomyTests
             Assert.Equal(new[] { owned[0] }, AugmentInventory.equipped_owned_augment_stacks);
             Assert.Equal(3, AugmentInventory.unequipped_owned_augment_stacks.Count);
             Assert.Equal(new[] { "Homing Projectiles" }, saved().equipped_owned_augment_stacks.Select(a => (string)a.name));
+
+            // A stack of two dragged onto the slot stays in the list and one copy goes in.
+            ui_manager.enableUIElement(ui.gameObject);
+            Engine.RunFrames(2);
+            AugmentSelectionUI razor = ui.augment_selection_panel.GetComponentsInChildren<AugmentSelectionUI>().First(t => t.augment_stack.name == "Razor Projectiles");
+            razor.augment_stack.stack_amount = 2;
+            Input.mousePosition = new Vector3(100, 100, 0);
+            razor.OnBeginDrag(drag);
+            Input.mousePosition = new Vector3(100, 300, 0);
+            razor.OnDrag(drag);
+            slot.OnPointerEnter();
+            razor.OnEndDrag(drag);
+            Assert.Same(ui.augment_selection_panel.transform, razor.transform.parent);
+            Assert.Equal(1, (int)razor.augment_stack.stack_amount);
+            Assert.Equal("Razor Projectiles", (string)slot.slotted_object.GetComponent<AugmentSelectionUI>().augment_stack.name);
         }
         finally
         {
@@ -681,6 +721,11 @@ public class EconomyTests
             Assert.Equal((string)other.name, (string)CharacterInventory.current_owned_character.name);
             Assert.Equal((string)other.name, (string)saved().current_character_name);
             Assert.Equal((string)other.name, text(screen, "DescriptionTextField2"));   // back to the loadout summary
+
+            press(screen, "CharacterButton");
+            icons = GameManager.findGameObjectInChildrenAndSelf(screen, "CharacterSelectionDisplay").GetComponentsInChildren<IconSelectionObjectUI>();
+            icons.First(i => i.content_item.name == "Pooli").GetComponent<Button>().onClick.Invoke();
+            saveIsRefusedAndShown(() => press(screen, "SaveAndCloseButton"));
 
             // A weapon picked, then another panel opened: Reset shows the account's weapon again.
             press(screen, "WeaponButton");

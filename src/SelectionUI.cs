@@ -164,10 +164,7 @@ public class SelectionUI : DragHandlerUI
 		if (augment_stack.stack_amount > 1)
 		{
 			returnToParent();
-			selector_ui.selected_object = gameObject;
-			selector_ui.moveObjectToSlot();
-			selector_ui.deselectObject();
-			selector_ui.deselectSlot();
+			slotSelectedButtonPress();
 			return;
 		}
 
